@@ -1,0 +1,8 @@
+/// <summary>
+/// Input device a player uses.
+/// </summary>
+public enum ControllerType
+{
+    Keyboard,
+    Gamepad   
+}
