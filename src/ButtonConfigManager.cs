@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
-using Constants;
 
 /// <summary>
 /// Menu for remapping each player's controls. Row 0 of each side is back, the last row is reset,
@@ -486,8 +485,8 @@ public class ButtonConfigManager : MonoBehaviour
                 gm.UpdateControllerInputs(p1Controller.P1Inputs, p2Controller.P2Inputs, -1, -1);
                 // Character Select also saves each player's inputs together with their scheme
                 // type.
-                gm.UpdatePlayerInputs(1, p1Controller.P1Inputs, p1SchemeType, isPlayer: false);
-                gm.UpdatePlayerInputs(2, p2Controller.P2Inputs, p2SchemeType, isPlayer: false);
+                gm.UpdatePlayerInputs(1, p1Controller.P1Inputs, p1SchemeType, isDefault: false);
+                gm.UpdatePlayerInputs(2, p2Controller.P2Inputs, p2SchemeType, isDefault: false);
             }
         }
     }

@@ -916,7 +916,7 @@ public class Nora : _Character
         bigSuperFireball.GetComponent<_Projectile>().ChangeStats(playerNumber, bm, 0, (int)_transform.localScale.x, 0);
     }
 
-    public override bool DefendCheck(_Character.AttackType attackType)
+    public override bool DefendCheck(AttackType attackType)
     {
         if (attackType != AttackType.Unblockable)
         {

@@ -291,7 +291,7 @@ public class _Character : MonoBehaviour
         currentMP = maxMP;
 
         //UI that actually displays this character's information
-        if (playerNumber == PlayerNumber.Player1)
+        if (playerNumber == PlayerNumber.P1)
         {
             playerUI = GameObject.Find("UI").transform.GetChild(1).gameObject;
             playerUI2 = GameObject.Find("UI2").transform.GetChild(0).gameObject;
@@ -1995,7 +1995,7 @@ public class _Character : MonoBehaviour
 
             else
             {
-                if (isParrying && (attackType == AttackType.Normal || (attackType == AttackType.Low && isCrouching) || (attackType == AttackType.High && !isCrouching)))
+                if (isParrying && (attackType == AttackType.Mid || (attackType == AttackType.Low && isCrouching) || (attackType == AttackType.High && !isCrouching)))
                 {
                     parryConnected = true;
                     isParrying = false;
@@ -2175,7 +2175,7 @@ public class _Character : MonoBehaviour
         if (currentHP == 0)
         {
             KOStateCheck(false, hKnockback, vKnockback);
-            StartCoroutine(bm.KOCheck(isSuper));
+            StartCoroutine(bm.KOCheck(isSuper, false));
             characterPortraitAnimator.SetBool("dead", true);
         }
 
@@ -2715,7 +2715,7 @@ public class _Character : MonoBehaviour
 
             if (comboTextAnimator.GetInteger("playerNum") == 0)
             {
-                if (playerNumber == PlayerNumber.Player1)
+                if (playerNumber == PlayerNumber.P1)
                 {
                     comboTextAnimator.SetInteger("playerNum", 1);
                 }
