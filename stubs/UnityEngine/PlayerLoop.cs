@@ -159,6 +159,7 @@ namespace UnityEngine
             Time.timeScale = 1; Time.deltaTime = 1f / 60f;
             SceneManager.Reset();
             Application.Reset();
+            EventSystems.EventSystem.current = null;
         }
 
         internal static void UnloadScene()
