@@ -36,7 +36,7 @@ public class ButtonConfigManagerMM : ButtonConfigManager
     /// <summary>
     /// Refreshes the controller labels only while the controller list is showing.
     /// </summary>
-    public virtual void ControllerTextsUpdate()
+    public override void ControllerTextsUpdate()
     {
         if (isInControllerSelect)
         {
