@@ -521,7 +521,7 @@ public class Controller : MonoBehaviour
                         {
                             print(P1Inputs[i].name);
 
-                            bcm.ResetInputsStart(2);
+                            bcm.ResetInputsStart(1);
                             return;
                         }
                     }
