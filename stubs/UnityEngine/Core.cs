@@ -150,6 +150,11 @@ namespace UnityEngine
         {
             var c = new T { gameObject = this };
             components.Add(c);
+            // The engine's serializer never leaves a script's public string, array or list null.
+            if (c is MonoBehaviour && c.GetType().Assembly != typeof(Object).Assembly)
+                foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    if (f.GetValue(c) == null && (f.FieldType == typeof(string) || f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                        f.SetValue(c, f.FieldType == typeof(string) ? "" : Activator.CreateInstance(f.FieldType, f.FieldType.IsArray ? new object[] { 0 } : null));
             if (activeInHierarchy && c is MonoBehaviour b) { b.awoken = true; PlayerLoop.Send(b, "Awake"); PlayerLoop.Send(b, "OnEnable"); }
             return c;
         }

@@ -69,8 +69,6 @@ public class ButtonConfigMMScene
         bcm.keyboardSprites = keyboardSprites;
         bcm.keyboardArrowkeysSprites = new Sprite[4];
         bcm.gamepadSprites = new Sprite[22];
-        // A serialized array the main menu leaves empty: there is no right side here.
-        bcm.rightSideMessageTexts = new Text[0];
 
         bcm.MainMenuScreenSetup(gm, mmm);
         mmm.bcm = bcm;
