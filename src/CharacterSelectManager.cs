@@ -399,7 +399,7 @@ public class CharacterSelectManager : MonoBehaviour
         returnMenuButtons = new GameObject[UI.transform.GetChild(8).childCount];
         for (int i = 0; i < UI.transform.GetChild(8).childCount; i++) 
         {
-            returnMenuButtons[i] = UI.transform.GetChild(10).GetChild(i).gameObject;
+            returnMenuButtons[i] = UI.transform.GetChild(8).GetChild(i).gameObject;
         }
 
         

@@ -1,0 +1,168 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Controls;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class CharacterSelectTests : EngineTest
+{
+    GameManager gm;
+    CharacterSelectScene scene;
+    CharacterSelectManager csm => scene.csm;
+
+    /// <summary>Arrives from the main menu with both players on the keyboard (device 0).</summary>
+    void Arrive(bool training = false)
+    {
+        gm = NewGameManager();
+        gm.trainingSelect = training;
+        gm.SetFirstControllerIndex();
+        gm.LoadNewScene("CharacterSelect");
+        PlayerLoop.RunFrame();
+        scene = new CharacterSelectScene(Actions(), Actions());
+    }
+
+    void Begin()
+    {
+        PlayerLoop.RunFrame();
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
+    }
+
+    /// <summary>Both players join, then the opening page flip ends.</summary>
+    void JoinBoth()
+    {
+        scene.p1.OnSubmit();
+        scene.p2.OnSubmit();
+        Turn("pageflip");
+    }
+
+    void Turn(string pageflipState)
+    {
+        scene.Pageflip.Play(pageflipState);
+        PlayerLoop.RunFrame();
+    }
+
+    static InputValue Stick(float x, float y) => new InputValue(new Vector2(x, y));
+
+    [Fact]
+    public void VersusBothPickFighterAndColourReadyThenConfirmAStageAndVersusLoads()
+    {
+        Arrive(); Begin(); JoinBoth();
+        scene.p1.OnNavigate(Stick(1, 0));
+        scene.p1.OnSubmit();
+        scene.p1.OnSubmit();
+        Assert.Equal((2, 1), (csm.p1Phase, csm.p1Color));
+
+        scene.p2.OnNavigate(Stick(1, 0));
+        scene.p2.OnSubmit();
+        Assert.Equal(2, csm.p2Color);         // Deirdre in Default is P1's: refused.
+        scene.p2.OnNavigate(Stick(-1, 0));
+        Assert.Equal(3, csm.p2Color);         // Stepping back onto Default skips it.
+        scene.p2.OnSubmit();
+
+        Assert.True(PlayerLoop.RunUntil(() => csm.isInPageflip, 60));
+        Turn("pageflipFadeIn");
+        Turn("pageflip");
+        Assert.True(csm.stageSelect);
+        scene.p1.OnNavigate(Stick(0, -1));
+        scene.p1.OnSubmit();
+        Turn("pageflipFadeIn");
+
+        Assert.Equal(("Deirdre", 1, "Deirdre", 3, 1), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
+        Assert.True(gm.canIntro);
+        Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TrainingPlayerOnePicksForBothAndBattleLoadsDirectly()
+    {
+        Arrive(training: true);
+        csm.p2Active = true;                  // P2's controller is off in training, so P2 waits on the roster.
+        Begin();
+        scene.p1.OnSubmit();
+        Turn("pageflip");
+        scene.p2.OnSubmit();
+        Assert.Equal(0, csm.p2Phase);
+
+        scene.p1.OnSubmit();
+        scene.p1.OnSubmit();
+        Assert.Equal(2, csm.p1Phase);
+        scene.p1.OnNavigate(Stick(1, 0));     // Now P1 moves P2's cursor and picks for P2.
+        scene.p1.OnSubmit();
+        scene.p1.OnSubmit();
+        Assert.Equal(2, csm.p2Phase);
+
+        Assert.True(PlayerLoop.RunUntil(() => csm.isInPageflip, 60));
+        Turn("pageflipFadeIn");
+        Turn("pageflip");
+        scene.p1.OnSubmit();
+        scene.Blackout.Play("Blackout_Done");
+        PlayerLoop.RunFrame();
+
+        Assert.Equal(("Nora", "Deirdre", 0), (gm.p1Character, gm.p2Character, gm.battleStageIndex));
+        Assert.False(gm.canIntro || gm.canKO);
+        Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void CancelOpensTheReturnMenuOnItsOwnButtonsAndSelectTogglesHelp()
+    {
+        Arrive(); Begin(); JoinBoth();
+        var returnMenu = scene.ui.GetChild(8);
+        scene.p1.OnCancel();
+        Assert.True(csm.returnMenu);
+        Assert.Same(returnMenu.GetChild(0).gameObject, EventSystem.current.currentSelectedGameObject);
+        scene.p2.OnCancel();                  // Only the player who opened it closes it.
+        scene.p1.OnNavigate(Stick(0, -1));
+        Assert.Same(returnMenu.GetChild(1).gameObject, EventSystem.current.currentSelectedGameObject);
+        scene.p1.OnCancel();
+        Assert.False(csm.returnMenu);
+
+        scene.p1.OnNavigate(Stick(1, 0));
+        scene.p1.OnSelect();
+        Assert.True(csm.P1HelpGO.activeSelf);
+        Assert.Equal(("Deirdre's moves", "3/5"), (csm.P1HelpDescription.text, csm.P1HelpDifficulty.text));
+        scene.p1.OnSelect();
+        Assert.False(csm.P1HelpGO.activeSelf);
+
+        scene.p1.OnCancel();
+        scene.p1.OnSubmit();
+        Turn("pageflipFadeIn");
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void StartOpensTheConfigPanelAndARemapIsSavedWhenItCloses()
+    {
+        Arrive(); Begin(); JoinBoth();
+        var bcm = scene.bcm;
+        var confirmPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(0).GetChild(1).GetComponent<UnityEngine.UI.Image>();
+        Assert.Same(csm.configMessageKeyboardIcons['J' - 64], confirmPrompt.sprite);
+
+        scene.p1.OnStart();
+        bcm.leftSideParentAnimator.Play("Button Config");
+        PlayerLoop.RunFrame();
+        Assert.True(bcm.leftSideGO.activeSelf && scene.p1.isInButtonConfig);
+        Assert.Same(bcm.keyboardSprites['J' - 64], bcm.leftSideButtons[6].sprite);
+
+        for (int i = 0; i < 3; i++) scene.p1.OnNavigate(Stick(0, 1));   // Back wraps up to Reset, then B, then A.
+        scene.p1.OnSubmit();
+        InputSystem.Press(new ButtonControl("<Keyboard>/x"));
+        Assert.Same(bcm.keyboardSprites['X' - 64], bcm.leftSideButtons[6].sprite);
+
+        scene.p1.OnStart();
+        Assert.False(scene.p1.isInButtonConfig);
+        bcm.leftSideParentAnimator.Play("Fade Out 2");
+        PlayerLoop.RunFrame();
+        Assert.Equal("<Keyboard>/x", gm.keyboard1Controls[7].path);
+        Assert.Equal("<Keyboard>/x", File.ReadAllLines(Path.Combine(assets, "Controls.txt"))[9]);
+        Assert.Same(gm.keyboard1Controls, gm.p1Controls);
+        Assert.True(gm.useP1Controls && gm.useP2Controls);
+        Assert.Empty(errors);
+    }
+}
