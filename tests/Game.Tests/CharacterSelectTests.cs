@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class CharacterSelectTests : EngineTest
@@ -141,7 +142,7 @@ public class CharacterSelectTests : EngineTest
     {
         Arrive(); Begin(); JoinBoth();
         var bcm = scene.bcm;
-        var confirmPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(0).GetChild(1).GetComponent<UnityEngine.UI.Image>();
+        var confirmPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(0).GetChild(1).GetComponent<Image>();
         Assert.Same(csm.configMessageKeyboardIcons['J' - 64], confirmPrompt.sprite);
 
         scene.p1.OnStart();
@@ -163,6 +164,102 @@ public class CharacterSelectTests : EngineTest
         Assert.Equal("<Keyboard>/x", File.ReadAllLines(Path.Combine(assets, "Controls.txt"))[9]);
         Assert.Same(gm.keyboard1Controls, gm.p1Controls);
         Assert.True(gm.useP1Controls && gm.useP2Controls);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void RandomReadiesOnNoraAtOnceALockedFighterIsRefusedAndCancelStepsBack()
+    {
+        Arrive();
+        csm.rosterButtonsSelectable = new[] { true, false, true };
+        Begin(); JoinBoth();
+        scene.p2.OnNavigate(Stick(1, 0));
+        scene.p2.OnSubmit();
+        Assert.Equal(0, csm.p2Phase);
+
+        scene.p1.OnNavigate(Stick(-1, 0));    // Wraps round to random.
+        scene.p1.OnSubmit();
+        Assert.Equal((0, 2, "Nora"), (csm.p1CurrentButton, csm.p1Phase, csm.P1UINameText.text));
+        Assert.InRange(csm.p1Color, 1, 4);
+        scene.p1.OnCancel();
+        Assert.Equal(1, csm.p1Phase);
+        scene.p1.OnCancel();
+        Assert.Equal((0, 1), (csm.p1Phase, csm.p1Color));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ClosingStageSelectUnreadiesOnlyThePlayerWhoCancelled()
+    {
+        Arrive(); Begin(); JoinBoth();
+        foreach (var player in new[] { scene.p1, scene.p1, scene.p2, scene.p2 }) player.OnSubmit();
+        Assert.True(PlayerLoop.RunUntil(() => csm.isInPageflip, 60));
+        Turn("pageflipFadeIn");
+        Turn("pageflip");
+        scene.p2.OnCancel();
+        Turn("pageflipFadeIn");
+        Assert.Equal((false, 2, 1), (csm.stageSelect, csm.p1Phase, csm.p2Phase));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void WhenTheTimerRunsOutBothAreReadiedInDifferentColoursAndTheStageIsConfirmedAfterTheGrace()
+    {
+        Arrive();
+        csm.timerIsOn = true;
+        csm.timerMax = 1;
+        Begin(); JoinBoth();
+        Assert.True(PlayerLoop.RunUntil(() => csm.timerExpired, 60));
+        Assert.Equal((2, 2, 1, 2), (csm.p1Phase, csm.p2Phase, csm.p1Color, csm.p2Color));
+        scene.p1.OnCancel();                  // No backing out during the grace period.
+        Assert.Equal(2, csm.p1Phase);
+
+        Assert.True(PlayerLoop.RunUntil(() => csm.isInPageflip, 60));
+        Turn("pageflipFadeIn");
+        Turn("pageflip");
+        Assert.True(PlayerLoop.RunUntil(() => gm.p1Character != null, 600));
+        Assert.Equal(("Nora", 1, "Nora", 2, 0), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
+        Turn("pageflipFadeIn");
+        Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void RemapClashesSwapWithinAPlayerAndAskBeforeTakingTheOtherPlayersKey()
+    {
+        Arrive(); Begin(); JoinBoth();
+        scene.p1.OnStart();
+        scene.bcm.leftSideParentAnimator.Play("Button Config");
+        PlayerLoop.RunFrame();
+        for (int i = 0; i < 3; i++) scene.p1.OnNavigate(Stick(0, 1));
+        scene.p1.OnSubmit();
+        InputSystem.Press(new ButtonControl("<Keyboard>/k"));       // P1's own Attack B takes the old key.
+        Assert.Equal(("<Keyboard>/k", "<Keyboard>/j"), (scene.p1.attackA.bindings[0].effectivePath, scene.p1.attackB.bindings[0].effectivePath));
+
+        scene.p1.OnSubmit();
+        InputSystem.Press(new ButtonControl("<Keyboard>/numpad1")); // P2's Attack A.
+        Assert.Equal("Already taken by other player's AttackA. Switch it?", scene.bcm.leftSideMessageTexts[0].text);
+        scene.p1.OnNavigate(Stick(0, 1));
+        scene.p1.OnSubmit();
+        Assert.Equal(("<Keyboard>/numpad1", "<Keyboard>/k"), (scene.p1.attackA.bindings[0].effectivePath, scene.p2.attackA.bindings[0].effectivePath));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AGamepadPlayerGetsTheGamepadSchemeAndItsPromptsShowGamepadButtons()
+    {
+        InputSystem.AddDevice(new Gamepad("Gamepad"));
+        Arrive();
+        gm.p1ControllerIndex = gm.firstControllerIndex;
+        gm.UpdatePlayerInputs(1, null, 1, true);
+        Begin();
+        var input = scene.p1.GetComponent<PlayerInput>();
+        Assert.Equal(("P1 Gamepad", 1), (input.currentControlScheme, scene.p1.controllerType));
+        Assert.Same(InputSystem.devices[gm.firstControllerIndex], input.user.pairedDevices[0]);
+        var prompts = scene.ui.GetChild(9).GetChild(0);
+        int[] icons = { 0, 1, 17, 16 };       // Button South, Button East, Start, Select.
+        for (int i = 0; i < icons.Length; i++)
+            Assert.Same(csm.configMessageGamepadIcons[icons[i]], prompts.GetChild(i).GetChild(1).GetComponent<Image>().sprite);
         Assert.Empty(errors);
     }
 }
