@@ -30,7 +30,6 @@ public class CharacterSelectScene
         foreach (var channel in new[] { "Master", "Music", "Sounds", "Voices" })
             Child(audio.transform, channel).AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer() };
         csm = manager.AddComponent<CharacterSelectManager>();
-        csm.nextScene = "";                   // The inspector keeps an empty string, not null.
         csm.rosterButtonsNames = new List<string> { "Nora", "Deirdre", "Random" };
         csm.rosterButtonsSelectable = new[] { true, true, true };
         csm.currentRandomButton = 2;

@@ -217,7 +217,7 @@ public class CharacterSelectTests : EngineTest
         Assert.True(PlayerLoop.RunUntil(() => csm.isInPageflip, 60));
         Turn("pageflipFadeIn");
         Turn("pageflip");
-        Assert.True(PlayerLoop.RunUntil(() => gm.p1Character != null, 600));
+        Assert.True(PlayerLoop.RunUntil(() => gm.p1Character != "", 600));
         Assert.Equal(("Nora", 1, "Nora", 2, 0), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
         Turn("pageflipFadeIn");
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
