@@ -182,4 +182,103 @@ public class MainMenuTests : EngineTest
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(errors);
     }
+
+    /// <summary>Opens settings from the main menu, then the given settings screen (0 stays on the root).</summary>
+    static void OpenSettings(MainMenuManager mmm, Controller player, int screen)
+    {
+        Choose(mmm, player, 3);
+        MainMenuScene.PageTurned(mmm);
+        if (screen == 0) return;
+        for (int i = 0; i < screen; i++) Navigate(player, 0, -1);
+        player.OnSubmit();
+        MainMenuScene.PageTurned(mmm);
+    }
+
+    [Fact]
+    public void VolumeStepsByTenIntoGmTheSourceAndTheMixer()
+    {
+        var mmm = MainMenuScene.Build(gm, Actions());
+        MainMenuScene.PageShown(mmm);
+        var p1 = MainMenuScene.Player(mmm, 1);
+        OpenSettings(mmm, p1, 1);
+        Assert.True(mmm.settingsScreen1.activeSelf);
+        var music = mmm.audioMenu.transform.GetChild(1).GetComponent<AudioSource>();
+
+        Navigate(p1, 0, -1);
+        p1.OnSubmit();
+        Navigate(p1, -1, 0);
+        Assert.Equal(90, gm.musicVolume);
+        Assert.Equal(0.9f, music.volume, 4);
+        Assert.True(music.outputAudioMixerGroup.audioMixer.GetFloat("MusicVolume", out float dB));
+        Assert.Equal(-8f, dB, 4);
+        Assert.True(mmm.settingsScreen1VolumeNumberMusic[8].activeSelf);
+        Assert.Equal(1, mmm.audioMenu.transform.GetChild(0).GetComponent<AudioSource>().volume);
+
+        // Past 100 the volume wraps to 0.
+        Navigate(p1, 1, 0);
+        Navigate(p1, 1, 0);
+        Assert.Equal(0, gm.musicVolume);
+        Assert.Equal(0, music.volume);
+        music.outputAudioMixerGroup.audioMixer.GetFloat("MusicVolume", out dB);
+        Assert.Equal(-80f, dB, 4);
+        Assert.False(mmm.settingsScreen1VolumeFillMusic[0].activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void GameSettingsChangeGmAndAreWrittenOnLeavingTheEdit()
+    {
+        var mmm = MainMenuScene.Build(gm, Actions());
+        MainMenuScene.PageShown(mmm);
+        var p1 = MainMenuScene.Player(mmm, 1);
+        OpenSettings(mmm, p1, 2);
+        Assert.True(mmm.settingsScreen2.activeSelf);
+        var read = new GameObject("Reader").AddComponent<GameManager>();
+
+        p1.OnSubmit();
+        Navigate(p1, 1, 0);
+        Assert.Equal(3, gm.roundsToWin);
+        read.ReadGameSettings();
+        Assert.Equal(2, read.roundsToWin);
+        p1.OnSubmit();
+
+        // The timer passes "no timer" (-1) and wraps to 30.
+        Navigate(p1, 0, -1);
+        p1.OnSubmit();
+        Navigate(p1, 1, 0);
+        Assert.Equal(-1, gm.roundTimerMax);
+        Navigate(p1, 1, 0);
+        p1.OnCancel();
+
+        Navigate(p1, 0, -1);
+        p1.OnSubmit();
+        Navigate(p1, -1, 0);
+        p1.OnSubmit();
+        Assert.False(gm.canItemSelect);
+
+        read.ReadGameSettings();
+        Assert.Equal((3, 30, false), (read.roundsToWin, read.roundTimerMax, read.canItemSelect));
+        Assert.Equal(100, read.masterVolume);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void DefaultsPutTheDefaultValuesBack()
+    {
+        var mmm = MainMenuScene.Build(gm, Actions());
+        MainMenuScene.PageShown(mmm);
+        var p1 = MainMenuScene.Player(mmm, 1);
+        gm.masterVolume = 30; gm.voiceVolume = 0; gm.roundsToWin = 5; gm.roundTimerMax = 45;
+        OpenSettings(mmm, p1, 0);
+        Assert.Equal((4, 1), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
+
+        Navigate(p1, 0, 1);
+        Navigate(p1, 1, 0);
+        Assert.Equal(4, mmm.settingsButtonIndex);
+        p1.OnSubmit();
+        Assert.Equal((100, 100), (gm.masterVolume, gm.voiceVolume));
+        Assert.Equal((2, 99), (gm.roundsToWin, gm.roundTimerMax));
+        Assert.Equal((1, 4), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
+        Assert.Empty(errors);
+    }
 }
