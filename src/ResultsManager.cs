@@ -74,7 +74,7 @@ public class ResultsManager : MonoBehaviour
 
         // Players
 
-        if (gm.p1RoundWins.Count >= gm.p2RoundWins.Count)
+        if (gm.mostRecentWin != 2)
         {
             winnerPlayerNum = 1;
             winnerName = gm.p1Character;
