@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
@@ -13,7 +12,7 @@ public class MainMenuTests : EngineTest
     static void Navigate(Controller player, float x, float y) => player.OnNavigate(new InputValue(new Vector2(x, y)));
 
     /// <summary>Opens a main button: moves down to it from the first button and submits.</summary>
-    static void Choose(MainMenuManager mmm, Controller player, int button)
+    static void Choose(Controller player, int button)
     {
         for (int i = 0; i < button; i++) Navigate(player, 0, -1);
         player.OnSubmit();
@@ -50,7 +49,7 @@ public class MainMenuTests : EngineTest
         MainMenuScene.PageShown(mmm);
         var (p1, p2, pad) = (MainMenuScene.Player(mmm, 1), MainMenuScene.Player(mmm, 2), MainMenuScene.Player(mmm, 3));
 
-        Choose(mmm, p1, 0);
+        Choose(p1, 0);
         MainMenuScene.PageTurned(mmm);
         Assert.True(mmm.vsControllerCheck.activeSelf);
         Assert.Equal(new[] { true, true, true, false }, System.Array.ConvertAll(mmm.vsControllerCheckJotNotes[..4], n => n.activeSelf));
@@ -82,7 +81,7 @@ public class MainMenuTests : EngineTest
         var mmm = MainMenuScene.Build(gm, Actions());
         MainMenuScene.PageShown(mmm);
         var (p1, p2, pad) = (MainMenuScene.Player(mmm, 1), MainMenuScene.Player(mmm, 2), MainMenuScene.Player(mmm, 3));
-        Choose(mmm, p1, 0);
+        Choose(p1, 0);
         MainMenuScene.PageTurned(mmm);
 
         Navigate(p2, -1, 0);
@@ -116,7 +115,7 @@ public class MainMenuTests : EngineTest
         var mmm = MainMenuScene.Build(gm, Actions());
         MainMenuScene.PageShown(mmm);
 
-        Choose(mmm, MainMenuScene.Player(mmm, 3), 1);
+        Choose(MainMenuScene.Player(mmm, 3), 1);
         Assert.True(gm.trainingSelect);
         Assert.Equal((2, ControllerType.Gamepad), (gm.p1ControllerIndex, gm.p1ControllerType));
         Assert.Same(gm.gamepad1Controls, gm.p1Controls);
@@ -133,7 +132,7 @@ public class MainMenuTests : EngineTest
         var mmm = MainMenuScene.Build(gm, Actions());
         MainMenuScene.PageShown(mmm);
 
-        Choose(mmm, MainMenuScene.Player(mmm, 1), 2);
+        Choose(MainMenuScene.Player(mmm, 1), 2);
         PlayerLoop.RunFrame();
         Assert.Equal("https://game-wiki.example/Queenslayer/QueenslayerWiki/", Assert.Single(Application.openedURLs));
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
@@ -147,7 +146,7 @@ public class MainMenuTests : EngineTest
         MainMenuScene.PageShown(mmm);
         var p1 = MainMenuScene.Player(mmm, 1);
 
-        Choose(mmm, p1, 4);
+        Choose(p1, 4);
         Assert.Equal(4, mmm.currentMenu);
         Assert.True(mmm.mainAnimator.GetBool("exitMenuOpen"));
         Navigate(p1, 1, 0);
@@ -186,7 +185,7 @@ public class MainMenuTests : EngineTest
     /// <summary>Opens settings from the main menu, then the given settings screen (0 stays on the root).</summary>
     static void OpenSettings(MainMenuManager mmm, Controller player, int screen)
     {
-        Choose(mmm, player, 3);
+        Choose(player, 3);
         MainMenuScene.PageTurned(mmm);
         if (screen == 0) return;
         for (int i = 0; i < screen; i++) Navigate(player, 0, -1);
