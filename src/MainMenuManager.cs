@@ -726,6 +726,7 @@ public class MainMenuManager : MonoBehaviour
             gm.roundTimerMax = settingsRoundTimerOptions[settingsRoundTimerDefault];
 
             settingsItemsOn = true;
+            gm.canItemSelect = settingsItemsOn;
         }
         SettingsUpdate();
     }

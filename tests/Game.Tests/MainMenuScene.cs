@@ -21,7 +21,6 @@ static class MainMenuScene
         mmm.settingsMenu1BackButtonIndex = 4;
         mmm.settingsMenu2BackButtonIndex = 3;
         // The inspector serializes an unset string as empty.
-        mmm.nextScene = "";
         Audio(mmm.transform);
 
         var prefab = new GameObject("Player");

@@ -267,7 +267,7 @@ public class MainMenuTests : EngineTest
         var mmm = MainMenuScene.Build(gm, Actions());
         MainMenuScene.PageShown(mmm);
         var p1 = MainMenuScene.Player(mmm, 1);
-        gm.masterVolume = 30; gm.voiceVolume = 0; gm.roundsToWin = 5; gm.roundTimerMax = 45;
+        gm.masterVolume = 30; gm.voiceVolume = 0; gm.roundsToWin = 5; gm.roundTimerMax = 45; gm.canItemSelect = false;
         OpenSettings(mmm, p1, 0);
         Assert.Equal((4, 1), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
 
@@ -276,7 +276,7 @@ public class MainMenuTests : EngineTest
         Assert.Equal(4, mmm.settingsButtonIndex);
         p1.OnSubmit();
         Assert.Equal((100, 100), (gm.masterVolume, gm.voiceVolume));
-        Assert.Equal((2, 99), (gm.roundsToWin, gm.roundTimerMax));
+        Assert.Equal((2, 99, true), (gm.roundsToWin, gm.roundTimerMax, gm.canItemSelect));
         Assert.Equal((1, 4), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
         Assert.Empty(errors);
     }
