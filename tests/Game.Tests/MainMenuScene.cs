@@ -20,7 +20,6 @@ static class MainMenuScene
         mmm.settingsMenu0BackButtonIndex = 3;
         mmm.settingsMenu1BackButtonIndex = 4;
         mmm.settingsMenu2BackButtonIndex = 3;
-        // The inspector serializes an unset string as empty.
         Audio(mmm.transform);
 
         var prefab = new GameObject("Player");
