@@ -83,6 +83,7 @@ namespace UnityEngine
             while (fixedTime >= 1f / 60f - 1e-6f && Time.timeScale > 0)
             {
                 fixedTime -= 1f / 60f;
+                RunStarts(); // objects made this frame get Start before their first FixedUpdate, as in the engine
                 foreach (var b in Behaviours()) if (b.gameObject.activeInHierarchy && b.enabled) Send(b, "FixedUpdate");
             }
             RunStarts();
