@@ -732,7 +732,7 @@ public class BattleManager : MonoBehaviour
     {
         // Taking a hit clears that player's perfect flag, so a perfect needs a round with no hits
         // taken.
-        if (playerNumber == PlayerNumber.P1 && p1PerfectCheck)
+        if (playerNumber == PlayerNumber.P1)
         {
             p1PerfectCheck = false;
         }

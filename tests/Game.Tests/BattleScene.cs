@@ -93,7 +93,7 @@ public static class BattleScene
         bm.readyGraphicFrames = bm.roundGraphicFrames = bm.fightGraphicFrames = 1;
         bm.pauseScreenFadeTimeMax = bm.pauseScreenBookmarkTimeMax = 10;
         bm.gameEndGraphicTimeMax = 60; bm.postGameEndGraphicFramesMax = 30;
-        bm.itemSelectTimerOn = true; bm.itemSelectTimerMax = 10;
+        bm.itemSelectTimerOn = true; bm.itemSelectTimerMax = 10; bm.winType = "";
         bm.itemSelectNames = new List<string>(Items);
         bm.itemSelectCardImages = Items.ConvertAll(_ => new Sprite());
         bm.itemSelectCardEmpty = new Sprite();
@@ -212,7 +212,9 @@ public static class BattleScene
         for (int i = 0; i < 2; i++) { var row = N(quit, i == 0 ? "Yes" : "No"); N(row, "Label"); Anim(N(row, "Cursor")); }
 
         // ButtonConfigManager: controller texts, then each player's option rows and message.
-        var bcm = N(pause, "ButtonConfig"); Anim(bcm); bcm.AddComponent<ButtonConfigManager>();
+        var bcm = N(pause, "ButtonConfig"); Anim(bcm);
+        var config = bcm.AddComponent<ButtonConfigManager>();
+        (config.keyboardSprites, config.keyboardArrowkeysSprites, config.gamepadSprites) = (new Sprite[29], new Sprite[4], new Sprite[22]);
         N(bcm, "Art");
         var texts = N(bcm, "ControllerTexts");
         for (int i = 0; i < 6; i++) { var t = N(texts, "Controller" + i); N(t, "Name"); var marks = N(t, "Marks"); N(marks, "P1"); N(marks, "P2"); }

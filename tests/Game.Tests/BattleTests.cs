@@ -1,16 +1,56 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Controls;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class BattleStartTests : EngineTest
+public abstract class BattleTest : EngineTest
+{
+    protected GameManager gm;
+    protected BattleManager bm;
+
+    /// <summary>Builds the battle scene and plays the intro until both fighters have control.</summary>
+    protected void Fight(Action<GameManager> setup = null)
+    {
+        gm = NewGameManager();
+        setup?.Invoke(gm);
+        bm = BattleScene.Build(gm);
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1 != null && bm.P1.isControllable && bm.P2.isControllable && !bm.isInIntro, 600));
+    }
+
+    /// <summary>A mid hit from the other fighter, as a hitbox delivers it.</summary>
+    protected static void Hit(_Character target, int damage, int hitStop = 5) =>
+        target.Attacked(damage, 0, 1, 10, 10, 1, AttackType.Mid, 0, 0, 0, 0, 0, 0, 0, hitStop, false, false, false, null, null);
+
+    /// <summary>The KO and Perfect clips play while their graphic shows; release ends them.</summary>
+    protected void HoldKOGraphics()
+    {
+        bm.KOAnimator.Play("KOScreenAnimation");
+        bm.perfectAnimator.Play("PerfectScreenAnimation");
+    }
+
+    protected void ReleaseKOGraphics()
+    {
+        bm.KOAnimator.Play("");
+        bm.perfectAnimator.Play("");
+    }
+
+    protected static string TextAt(string root, params int[] path) =>
+        path.Aggregate(GameObject.Find(root).transform, (t, i) => t.GetChild(i)).GetComponent<Text>().text;
+}
+
+public class BattleStartTests : BattleTest
 {
     [Fact]
     public void StartSpawnsBothFightersAtTheSpawnPointsFacingEachOtherOnTheirOwnMaps()
     {
-        var gm = NewGameManager();
+        gm = NewGameManager();
         gm.battleStageIndex = 1;
-        var bm = BattleScene.Build(gm);
+        bm = BattleScene.Build(gm);
         PlayerLoop.RunFrame();
 
         Assert.Empty(errors);
@@ -20,19 +60,143 @@ public class BattleStartTests : EngineTest
         Assert.Equal(new Vector3(3, 0, 0), bm.P2.transform.position);
         Assert.Equal((1f, -1f), (bm.P1.transform.localScale.x, bm.P2.transform.localScale.x));
         Assert.Same(bm.P2, bm.P1.otherPlayer);
-        Assert.Same(bm.P2.GetComponent<_CharacterColors>().playerMaterials[1], bm.P2.GetComponent<SpriteRenderer>().material);
         Assert.Same(bm.P1.GetComponent<_CharacterColors>().playerMaterials[0], bm.P1.GetComponent<SpriteRenderer>().material);
+        Assert.Same(bm.P2.GetComponent<_CharacterColors>().playerMaterials[1], bm.P2.GetComponent<SpriteRenderer>().material);
         Assert.Equal(("Gameplay", "P1"), (bm.p1PlayerInput.currentActionMap.name, bm.p1PlayerInput.currentControlScheme));
         Assert.Equal(("Gameplay2", "P2"), (bm.p2PlayerInput.currentActionMap.name, bm.p2PlayerInput.currentControlScheme));
         Assert.Equal(("Battle", 2), (bm.p2Controller.currentScreen, bm.p2Controller.playerNum));
         Assert.Same(bm.P2, bm.p2Controller.characterScript);
         Assert.Same(bm.p2PlayerInput.actions.actionMaps[1].actions[4], bm.p2Controller.attackA);
-        var ui = GameObject.Find("UI").transform;
-        Assert.Equal("Nora", ui.GetChild(1).GetChild(0).GetComponent<Text>().text);
-        Assert.Equal("Deirdre", ui.GetChild(2).GetChild(0).GetComponent<Text>().text);
-        Assert.Equal("1000", ui.GetChild(1).GetChild(1).GetChild(0).GetChild(2).GetComponent<Text>().text);
-        Assert.Equal("100", ui.GetChild(2).GetChild(1).GetChild(1).GetChild(1).GetComponent<Text>().text);
-        Assert.Equal("100", ui.GetChild(2).GetChild(1).GetChild(2).GetChild(1).GetComponent<Text>().text);
+        Assert.Equal("Nora", TextAt("UI", 1, 0));
+        Assert.Equal("Deirdre", TextAt("UI", 2, 0));
+        Assert.Equal("1000", TextAt("UI", 1, 1, 0, 2));
+        Assert.Equal("100", TextAt("UI", 2, 1, 1, 1));
+        Assert.Equal("100", TextAt("UI", 2, 1, 2, 1));
         Assert.Equal(new[] { false, true, false }, new[] { 0, 1, 2 }.Select(i => bm.stagesTransform.GetChild(i).gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void TrainingSelectSpawnsNorasTrainingPrefabWithAnEndlessTimer()
+    {
+        Fight(g => g.trainingSelect = true);
+        Assert.True(bm.P1.isTraining);
+        Assert.False(bm.P2.isTraining);
+        Assert.False(bm.timerIsOn);
+        Assert.Equal("∞", bm.timerText.text);
+        Assert.Empty(errors);
+    }
+}
+
+public class RoundTests : BattleTest
+{
+    [Fact]
+    public void IntroShowsReadyRoundAndFightThenGivesControlAndTheTimerRuns()
+    {
+        gm = NewGameManager();
+        bm = BattleScene.Build(gm);
+        PlayerLoop.RunFrame();
+        Assert.True(bm.readyGraphic.activeSelf);
+        Assert.False(bm.P1.isControllable);
+        Assert.True(PlayerLoop.RunUntil(() => bm.roundGraphic.activeSelf, 120));
+        Assert.Equal("Round 1", bm.roundGraphicText[1].text);
+        Assert.True(PlayerLoop.RunUntil(() => bm.fightGraphic.activeSelf, 120));
+        Assert.False(bm.P2.isControllable);
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable, 120));
+        Assert.True(bm.P2.isControllable && bm.timerIsOn);
+        Assert.False(bm.fightGraphic.activeSelf);
+
+        PlayerLoop.RunFrames(60);
+        Assert.Equal(97.8, bm.timerCurrent, 3);
+        Assert.Equal("98", bm.timerText.text);
+        Assert.Equal(97.8 / (99 / 25f), bm.timerTextScript.GetComponent<Animator>().GetFloat("current"), 3);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void KOShowsTheGraphicRecordsTheWinAndTheNextRoundStartsWithFreshFighters()
+    {
+        Fight(g => g.canItemSelect = false);
+        Hit(bm.P1, 100);
+        PlayerLoop.RunFrames(20);
+        HoldKOGraphics();
+        Hit(bm.P2, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => bm.KOGraphic.activeSelf, 30));
+        Assert.False(bm.perfectGraphic.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        var oldP2 = bm.P2;
+        ReleaseKOGraphics();
+        Assert.True(PlayerLoop.RunUntil(() => gm.p1RoundWins.Count == 1, 30));
+        Assert.Equal("W", gm.p1RoundWins[0]);
+        Assert.Equal(2, gm.currentRoundNum);
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P2 != oldP2 && bm.P1.isControllable, 300));
+        Assert.Equal((1000, 1000), (bm.P1.currentHP, bm.P2.currentHP));
+        Assert.Equal(new Vector3(3, 0, 0), bm.P2.transform.position);
+        Assert.Equal("Round 2", bm.roundGraphicText[0].text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AKOWithNoDamageTakenIsAPerfectEvenAfterACombo()
+    {
+        Fight(g => g.canItemSelect = false);
+        HoldKOGraphics();
+        for (int i = 0; i < 3; i++) { Hit(bm.P1, 400); PlayerLoop.RunFrames(5); }
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInRoundOver, 30));
+        Assert.True(bm.perfectGraphic.activeSelf);
+        Assert.False(bm.KOGraphic.activeSelf);
+        ReleaseKOGraphics();
+        Assert.True(PlayerLoop.RunUntil(() => gm.p2RoundWins.Count == 1, 30));
+        Assert.Equal("P", gm.p2RoundWins[0]);
+    }
+
+    [Fact]
+    public void DoubleKORecordsARoundWithNoWinner()
+    {
+        Fight(g => g.canItemSelect = false);
+        Hit(bm.P1, 2000);
+        Hit(bm.P2, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => bm.doubleKOGraphic.activeSelf, 30));
+        Assert.True(PlayerLoop.RunUntil(() => gm.currentRoundNum == 2, 90));
+        Assert.Empty(gm.p1RoundWins);
+        Assert.Empty(gm.p2RoundWins);
+        Assert.True(bm.isInBlackout);
+    }
+
+    [Theory]
+    [InlineData(900, 1000, 2)]
+    [InlineData(1000, 1000, 0)]
+    public void TimeOverGivesTheRoundToTheHigherHP(int p1HP, int p2HP, int winner)
+    {
+        Fight(g => g.canItemSelect = false);
+        (bm.P1.currentHP, bm.P2.currentHP) = (p1HP, p2HP);
+        bm.timerCurrent = 0.01f;
+        PlayerLoop.RunFrame();
+        Assert.True(bm.timeOverGraphic.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Assert.True(PlayerLoop.RunUntil(() => gm.currentRoundNum == 2, 90));
+        Assert.Equal(winner == 1 ? 1 : 0, gm.p1RoundWins.Count);
+        Assert.Equal(winner == 2 ? 1 : 0, gm.p2RoundWins.Count);
+        if (winner != 0) Assert.Equal("P" + winner, bm.timerText.text);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void WinningTheLastRoundEndsTheGameAndLoadsResults()
+    {
+        Fight(g => { g.canItemSelect = false; g.p1RoundWins = new() { "W" }; });
+        Hit(bm.P1, 100);
+        PlayerLoop.RunFrames(20);
+        Hit(bm.P2, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => gm.p1GameWins == 1, 60));
+        Assert.Equal(1, gm.mostRecentWin);
+        Assert.Equal("Nora\nWins", bm.gameEndGraphicText[0].text);
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 300));
+        bm.pageflipAnimator.Play("pageflipBlank");
+        PlayerLoop.RunFrame();
+        Assert.Equal(6, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(errors);
     }
 }
