@@ -200,3 +200,100 @@ public class RoundTests : BattleTest
         Assert.Empty(errors);
     }
 }
+
+public class FreezeTests : BattleTest
+{
+    int Steps() => bm.P2.currentBurst;
+
+    [Fact]
+    public void HitStopSuperFreezeAndParryFreezeStopThePhysicsStepsForTheirFrames()
+    {
+        Fight();
+        bm.P2.currentBurst = 0;
+        Hit(bm.P2, 10, hitStop: 8);
+        PlayerLoop.RunFrames(8);
+        Assert.Equal(0, Steps());
+        PlayerLoop.RunFrame();
+        Assert.Equal(1, Steps());
+
+        bm.SuperFreeze(PlayerNumber.P2, 12);
+        Assert.False(bm.P1.canUseSuper);
+        PlayerLoop.RunFrames(13);
+        Assert.Equal(1, Steps());
+        PlayerLoop.RunFrame();
+        Assert.Equal(2, Steps());
+        Assert.True(bm.P1.canUseSuper);
+
+        bm.P1.ControllerParry();
+        Hit(bm.P1, 100);
+        Assert.Equal(1000, bm.P1.currentHP);
+        Assert.True(bm.parryAnimator.GetBool("parryConnected"));
+        PlayerLoop.RunFrames(12);
+        Assert.Equal(2, Steps());
+        PlayerLoop.RunFrame();
+        Assert.Equal(3, Steps());
+        Assert.False(bm.parryAnimator.GetBool("parryConnected"));
+        Assert.Empty(errors);
+    }
+}
+
+public class ItemSelectTests : BattleTest
+{
+    void OpenItemSelect()
+    {
+        Fight();
+        HoldKOGraphics();
+        Hit(bm.P1, 100);
+        PlayerLoop.RunFrames(20);
+        Hit(bm.P2, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInRoundOver, 30));
+        ReleaseKOGraphics();
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_ItemMenu_1");
+        PlayerLoop.RunFrame();
+        Assert.True(bm.isInItemSelect);
+    }
+
+    string[] Owned(_Character c) => c.itemsUnlocked.Concat(c.singleUseItemInputs).ToArray();
+
+    [Fact]
+    public void BetweenRoundsEachPlayerPicksACardOrNoneAndTheNextFighterHasIt()
+    {
+        OpenItemSelect();
+        Assert.Equal(3, bm.itemSelectP1CurrentCards.Distinct().Count());
+        Assert.Equal(3, bm.itemSelectP2CurrentCards.Distinct().Count());
+        Assert.Equal(6, bm.itemSelectP1Options.Count);
+        Assert.Equal(("Menu", "Menu2"), (bm.p1PlayerInput.currentActionMap.name, bm.p2PlayerInput.currentActionMap.name));
+        Assert.Equal("10", bm.itemSelectTimerText.text);
+
+        bm.p1Controller.OnNavigate(new InputValue(new Vector2(1, 0)));
+        Assert.Equal(2, bm.itemSelectP1Index);
+        string chosen = bm.itemSelectNames[bm.itemSelectP1CurrentCards[1]];
+        bm.p1Controller.OnSubmit();
+        bm.p2Controller.OnCancel();
+        Assert.True(bm.itemSelectP2None.activeSelf);
+        PlayerLoop.RunFrames(20);
+        Assert.Equal("10", bm.itemSelectTimerText.text);
+        PlayerLoop.RunFrame();
+        Assert.Equal(8, bm.itemSelectP1Options.Count);
+        Assert.Equal(9, bm.itemSelectP2Options.Count);
+
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
+        Assert.Equal(new[] { chosen }, Owned(bm.P1));
+        Assert.Empty(Owned(bm.P2));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void WhenTheTimerRunsOutEachPlayerGetsTheMiddleCard()
+    {
+        OpenItemSelect();
+        string p1 = bm.itemSelectNames[bm.itemSelectP1CurrentCards[2]], p2 = bm.itemSelectNames[bm.itemSelectP2CurrentCards[2]];
+        PlayerLoop.RunFrames(275);
+        Assert.Equal("5", bm.itemSelectTimerText.text);
+        Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP1Options.Count == 8, 300));
+        Assert.Equal(new[] { p1 }, bm.itemSelectP1Items.Concat(bm.P1.singleUseItemInputs));
+        Assert.Equal(new[] { p2 }, bm.itemSelectP2Items.Concat(bm.P2.singleUseItemInputs));
+    }
+}

@@ -4,8 +4,8 @@
 //   FighterPrefab.SetOn(bm);   // bm.noraPrefab, bm.deirdrePrefab, bm.noraTrainingPrefab
 //
 // The root is tagged "Player" and holds Animator, _CharacterSounds, Rigidbody2D, SpriteRenderer,
-// CinemachineImpulseSource, the fighter class, _CharacterColors (three materials), Controller (nine
-// input slots each) and PlayerInput (the game's actions, map "Gameplay"). Children: 0 shadow,
+// CinemachineImpulseSource, the fighter class, _CharacterColors (three materials), Controller (player
+// 1, nine input slots each) and PlayerInput (the game's actions, map "Gameplay"). Children: 0 shadow,
 // 1 and 2 ground checks (1 and 2 units down), 3 hitboxes, 4 throw positions, 5 six solid colliders,
 // 6 roll box, 7 hurtbox, 8-11 effect spawn points, 12 the effects and voices audio sources.
 // Inspector values: maxHP 1000, every total...Frames 20, two intro voice clips; configure may change any.
@@ -35,6 +35,7 @@ public static class FighterPrefab
             if (f.Name.StartsWith("total") && f.Name.EndsWith("Frames") && f.FieldType == typeof(int)) f.SetValue(c, 20);
         go.AddComponent<_CharacterColors>().playerMaterials = new[] { new Material(), new Material(), new Material() };
         var controller = go.AddComponent<Controller>();
+        controller.playerNum = 1;
         controller.P1Inputs = new List<InputAction>(new InputAction[9]);
         controller.P2Inputs = new List<InputAction>(new InputAction[9]);
         var input = go.AddComponent<PlayerInput>();
