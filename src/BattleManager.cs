@@ -985,7 +985,7 @@ public class BattleManager : MonoBehaviour
         // The text is split on the platform newline, so the file must use the same line endings as
         // the running system or the record offsets shift.
         readWriteLines = System.IO.File.ReadAllText(Application.streamingAssetsPath + "/PauseScreenDemo_" + 
-            pauseScreenPlayer.name + ".txt").Split(System.Environment.NewLine);
+            characterName + ".txt").Split(System.Environment.NewLine);
         // The file holds a 10-line header and then one 8-line record per move; each record uses 7
         // lines, at offsets 10 to 16 from its start, and the 8th is skipped. The count is (lines -
         // 9) / 8, so 42 lines give 4 records.
@@ -1547,7 +1547,7 @@ public class BattleManager : MonoBehaviour
         }
         if (playerNum == 2)
         {
-            switch (pauseScreen2P1Buttons.transform.GetChild(pauseScreen2P2Index).name)
+            switch (pauseScreen2P2Buttons.transform.GetChild(pauseScreen2P2Index).name)
             {
                 case "Reset":
                     p2Controller.ResetInputs();

@@ -297,3 +297,120 @@ public class ItemSelectTests : BattleTest
         Assert.Equal(new[] { p2 }, bm.itemSelectP2Items.Concat(bm.P2.singleUseItemInputs));
     }
 }
+
+public class PauseMenuTests : BattleTest
+{
+    void Nav(float x, float y) => bm.p1Controller.OnNavigate(new InputValue(new Vector2(x, y)));
+
+    /// <summary>Holds P1's pause until the menu opens, then moves down the bookmark to the page.</summary>
+    void OpenPage(int page)
+    {
+        Fight(g => g.masterVolume = 100);
+        bm.p1Controller.OnPause();
+        Assert.True(PlayerLoop.RunUntil(() => bm.isPaused, 30));
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(bm.P2.isControllable);
+        Assert.Equal(("Menu", "Gameplay2"), (bm.p1PlayerInput.currentActionMap.name, bm.p2PlayerInput.currentActionMap.name));
+        Assert.True(PlayerLoop.RunUntil(() => bm.pauseScreen0Index == 0, 30));
+        for (int i = 0; i < page; i++) Nav(0, -1);
+        if (page > 0) bm.p1Controller.OnSubmit();
+    }
+
+    [Fact]
+    public void CommandListReadsTheMoveFileAndTogglesToTheOpponentsList()
+    {
+        OpenPage(1);
+        Assert.Equal(1, bm.pauseScreenPhase);
+        Assert.Equal(22, bm.pauseScreen1Moves.Count);
+        Assert.Equal(("Nora", "5A"), (bm.pauseScreen1Name.text, bm.pauseScreenStickyName.text));
+        Assert.Equal(80, bm.pauseScreen1MoveCostsMP[bm.pauseScreen1Moves.IndexOf("Shoryu")]);
+        Assert.Equal("Press Tab to see Deirdre's movelist", bm.pauseScreen1Footer1.text);
+
+        bm.p1Controller.OnSelect();
+        Assert.Equal("Deirdre", bm.pauseScreen1Name.text);
+        Assert.Equal(15, bm.pauseScreen1Moves.Count);
+        Assert.DoesNotContain("Shoryu", bm.pauseScreen1Moves);
+        Assert.Equal("Press Tab to see Nora's movelist", bm.pauseScreen1Footer1.text);
+
+        bm.p1Controller.OnCancel();
+        Assert.Equal(0, bm.pauseScreenPhase);
+        bm.p1Controller.OnStart();
+        Assert.False(bm.isPaused);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(("Gameplay", "Gameplay2"), (bm.p1PlayerInput.currentActionMap.name, bm.p2PlayerInput.currentActionMap.name));
+        Assert.True(bm.P1.isControllable && bm.P2.isControllable);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ButtonSettingsRemapsAndResetsThroughTheBattleButtonConfig()
+    {
+        OpenPage(2);
+        Assert.Equal(2, bm.pauseScreenPhase);
+        Assert.Equal("Menu2", bm.p2PlayerInput.currentActionMap.name);
+        bm.bcm.animator.Play("Button Config");
+        PlayerLoop.RunFrame();
+        for (int i = 0; i < 5; i++) Nav(0, -1);
+        bm.p1Controller.OnSubmit();
+        InputSystem.Press(new ButtonControl("<Keyboard>/z"));
+        Assert.Equal("<Keyboard>/z", bm.p1Controller.dash.bindings[0].effectivePath);
+
+        for (int i = 0; i < 7; i++) Nav(0, -1);
+        bm.p1Controller.OnSubmit();
+        Assert.Equal("<Keyboard>/space", bm.p1Controller.dash.bindings[0].effectivePath);
+
+        Nav(0, -1);
+        bm.p1Controller.OnSubmit();
+        bm.bcm.animator.Play("Fade Out 2");
+        PlayerLoop.RunFrame();
+        Assert.Equal(0, bm.pauseScreenPhase);
+        Assert.Equal("Gameplay2", bm.p2PlayerInput.currentActionMap.name);
+        Assert.False(bm.p1Controller.isInButtonConfig);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Player2sSubmitOnTheButtonSettingsPageReadsPlayer2sOwnRow()
+    {
+        OpenPage(2);
+        bm.p2Controller.dash.ApplyBindingOverride(0, "<Keyboard>/z");
+        bm.ControllerSubmit(2);
+        bm.PauseScreen2Navigate(2, 0, 1);
+        // Player 1's column in another order, so the two columns differ at this row.
+        bm.pauseScreen2P1Buttons.transform.GetChild(12).SetSiblingIndex(0);
+        bm.ControllerSubmit(2);
+        Assert.Equal("<Keyboard>/numpad0", bm.p2Controller.dash.bindings[0].effectivePath);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ChangingAVolumeUpdatesTheSourceAndSavesTheSettings()
+    {
+        OpenPage(3);
+        bm.p1Controller.OnSubmit();
+        Nav(-1, 0);
+        Assert.Equal(90, gm.masterVolume);
+        Assert.Equal(0.9f, bm.audioMenu.transform.GetChild(0).GetComponent<AudioSource>().volume);
+        Assert.Equal("90%", bm.pauseScreen3MasterVolumeText1.text);
+        bm.p1Controller.OnSubmit();
+        var read = NewGameManager();
+        read.ReadGameSettings();
+        Assert.Equal(90, read.masterVolume);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void QuitLoadsTheMainMenuAtNormalSpeed()
+    {
+        OpenPage(4);
+        Assert.Equal(4, bm.pauseScreenPhase);
+        bm.p1Controller.OnSubmit();
+        Assert.True(bm.exitTrigger);
+        bm.pageflipAnimator.Play("pageflipBlank");
+        PlayerLoop.RunFrame();
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal((1, 100), (gm.currentRoundNum, gm.p1Meter));
+        Assert.Empty(errors);
+    }
+}
