@@ -295,6 +295,7 @@ public class ItemSelectTests : BattleTest
         Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP1Options.Count == 8, 300));
         Assert.Equal(new[] { p1 }, bm.itemSelectP1Items.Concat(bm.P1.singleUseItemInputs));
         Assert.Equal(new[] { p2 }, bm.itemSelectP2Items.Concat(bm.P2.singleUseItemInputs));
+        Assert.Empty(errors);
     }
 }
 
@@ -412,5 +413,57 @@ public class PauseMenuTests : BattleTest
         Assert.Equal(1, Time.timeScale);
         Assert.Equal((1, 100), (gm.currentRoundNum, gm.p1Meter));
         Assert.Empty(errors);
+    }
+}
+
+public class DialogueAndCameraTests : BattleTest
+{
+    [Fact]
+    public void ADialogueBoxShowsItsTextForItsDurationThenClosesItself()
+    {
+        Fight(g => g.canIntro = false);
+        bm.DialogueBoxOpen(30, "Hello");
+        bm.DialogueBoxOpen(30, "Again");
+        Assert.Equal(("Hello", "Again"), (bm.dialogueBoxes[0].text1.text, bm.dialogueBoxes[1].text2.text));
+        var animator = bm.dialogueBoxes[0].GetComponent<Animator>();
+        PlayerLoop.RunFrames(29);
+        Assert.False(animator.GetBool("end"));
+        PlayerLoop.RunFrame();
+        Assert.True(animator.GetBool("end"));
+        Assert.True(bm.dialogueBoxesUsed[0]);
+        animator.Play("DialogueBox");
+        PlayerLoop.RunFrame();
+        Assert.Equal(new[] { false, true, false }, bm.dialogueBoxesUsed);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void CameraFollowsTheMidpointZoomsWithTheDistanceAndTheWallsFollow()
+    {
+        Fight();
+        var lens = GameObject.Find("Virtual Camera").GetComponent<Cinemachine.CinemachineVirtualCamera>();
+        bm.P2.transform.position = new Vector3(7, 0, 0);
+        PlayerLoop.RunFrame();
+        Assert.Equal(7, lens.m_Lens.OrthographicSize, 3);
+        Assert.Equal(2, bm.bc.midpoint.position.x, 3);
+        Assert.Equal((-10f, 14f), (bm.bc.leftWallTransform.position.x, bm.bc.rightWallTransform.position.x));
+        bm.P2.transform.position = new Vector3(-1, 0, 0);
+        PlayerLoop.RunFrame();
+        Assert.Equal(4, lens.m_Lens.OrthographicSize, 3);
+        Assert.True(bm.bc.leftWall.activeSelf && bm.bc.rightWall.activeSelf);
+    }
+
+    [Fact]
+    public void AParallaxLayerFollowsTheCameraByItsFactor()
+    {
+        Fight();
+        var layer = BattleScene.N(bm.stagesTransform.GetChild(0).gameObject, "Layer");
+        layer.transform.position = new Vector3(1, 2, 0);
+        var parallax = layer.AddComponent<Parallax>();
+        (parallax.camera, parallax.parallaxEffect) = (bm.gameObject, 0.5f);
+        PlayerLoop.RunFrame();
+        bm.transform.position = new Vector3(10, 0, 0);
+        PlayerLoop.RunFrame();
+        Assert.Equal(new Vector3(6, 2, 0), layer.transform.position);
     }
 }
