@@ -451,6 +451,7 @@ public class DialogueAndCameraTests : BattleTest
         PlayerLoop.RunFrame();
         Assert.Equal(4, lens.m_Lens.OrthographicSize, 3);
         Assert.True(bm.bc.leftWall.activeSelf && bm.bc.rightWall.activeSelf);
+        Assert.Empty(errors);
     }
 
     [Fact]
