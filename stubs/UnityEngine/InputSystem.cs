@@ -29,9 +29,7 @@ namespace UnityEngine.InputSystem
         public string name { get; set; }
         public string path { get; set; }
         public string overridePath { get; set; }
-        public string groups { get; set; }
         public bool isComposite { get; set; }
-        public bool isPartOfComposite { get; set; }
         public string effectivePath => overridePath ?? path;
     }
 
@@ -86,9 +84,7 @@ namespace UnityEngine.InputSystem
                     {
                         name = Text(b, "name"),
                         path = Text(b, "path"),
-                        groups = Text(b, "groups"),
-                        isComposite = b.TryGetProperty("isComposite", out var c) && c.GetBoolean(),
-                        isPartOfComposite = b.TryGetProperty("isPartOfComposite", out var p) && p.GetBoolean(),
+                        isComposite = b.TryGetProperty("isComposite", out var c) && c.GetBoolean()
                     });
                 asset.maps.Add(map);
             }
@@ -243,7 +239,6 @@ namespace UnityEngine.InputSystem
         internal readonly List<InputDevice> pairedDevices = new List<InputDevice>();
         public InputActionAsset actions;
         public string defaultActionMap;
-        public int playerIndex { get; private set; }
         public string currentControlScheme { get; private set; }
         public bool inputIsActive { get; private set; } = true;
         public InputActionMap currentActionMap { get; private set; }
@@ -260,7 +255,6 @@ namespace UnityEngine.InputSystem
         public static PlayerInput Instantiate(GameObject prefab, int playerIndex = -1, string controlScheme = null, int splitScreenIndex = -1, InputDevice pairWithDevice = null)
         {
             var input = Object.Instantiate(prefab, prefab.transform.position, Quaternion.identity).GetComponent<PlayerInput>();
-            input.playerIndex = playerIndex;
             input.SwitchCurrentControlScheme(controlScheme, pairWithDevice);
             return input;
         }

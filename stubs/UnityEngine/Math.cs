@@ -53,9 +53,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-
-        public static void InitState(int seed) => random = new System.Random(seed);
+        static readonly System.Random random = new System.Random();
 
         /// <summary>A whole number from min up to, not including, max.</summary>
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);

@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour owner, IEnumerator routine, object wait)> coroutines = new List<(MonoBehaviour, IEnumerator, object)>();
         static float fixedTime;
         internal static int? sceneToLoad;
-        public static int frameCount { get; private set; }
 
         internal static IEnumerable<GameObject> AllObjects()
         {
@@ -76,7 +75,6 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, FixedUpdate for each 1/60 s of scaled time, Update, coroutines, end of frame, destroys, a scene load.</summary>
         public static void RunFrame()
         {
-            frameCount++;
             Time.deltaTime = Time.timeScale / 60f;
             RunStarts();
             fixedTime += Time.deltaTime;
@@ -156,7 +154,7 @@ namespace UnityEngine
         public static void Reset()
         {
             roots.Clear(); destroyQueue.Clear(); coroutines.Clear();
-            fixedTime = 0; frameCount = 0; sceneToLoad = null;
+            fixedTime = 0; sceneToLoad = null;
             Time.timeScale = 1; Time.deltaTime = 1f / 60f;
             SceneManager.Reset();
             Application.Reset();
