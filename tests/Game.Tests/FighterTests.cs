@@ -68,5 +68,60 @@ public class FighterMovementTests : FighterTest
         Assert.True(!nora.isInJumpRecovery && nora.canJump);
     }
 
+    [Fact]
+    public void ForwardBackAndAirDashesAndTheRollMoveForTheirFrames()
+    {
+        Start();
+        Pad(nora).OnDash();
+        Step();
+        Assert.True(nora.isDashing && !nora.canMove);
+        Assert.Equal(95, nora.currentST);
+        Step(3);
+        Assert.Equal(new Vector2(12, 0), nora._rigidbody.velocity);
+        Assert.NotNull(GameObject.Find("Dust(Clone)"));
+        Step(8);
+        Assert.True(nora.isDashing);
+        Step(2);
+        Assert.True(!nora.isDashing && nora.canMove && nora.canJump);
+
+        Hold(deirdre, 1);
+        Pad(deirdre).OnDash();
+        Step(4);
+        Assert.Equal(new Vector2(11, 0), deirdre._rigidbody.velocity);
+        Step(14);
+        Assert.True(deirdre.isInDashRecovery && !deirdre.isDashing);
+        Step(6);
+        Assert.True(!deirdre.isInDashRecovery && deirdre.canMove);
+
+        Air(nora, 3);
+        Step(6);
+        Pad(nora).OnDash();
+        Step(4);
+        Assert.Equal((new Vector2(12, 0), 0f, 0), (nora._rigidbody.velocity, nora._rigidbody.gravityScale, nora.currentAirActions));
+        Assert.NotNull(GameObject.Find("Gust(Clone)"));
+    }
+
+    [Fact]
+    public void DownAndDashRollsAFighterThatRunsAndEndsInACrouchFacingTheOpponent()
+    {
+        Start(c => (c.canForwardDash, c.canRun, c.canUseRoll) = (false, true, true));
+        Hold(nora, 1);
+        Pad(nora).OnDash();
+        Step();
+        Assert.True(nora.isRunning);
+        Step();
+        Assert.Equal(13, nora._rigidbody.velocity.x);
+        Hold(nora, 0, -1);
+        Pad(nora).OnDash();
+        Step();
+        Assert.True(nora.isRolling && !nora.isRunning);
+        Step();
+        Assert.Equal(new Vector2(3, 0), nora._rigidbody.velocity);
+        nora.transform.position = new Vector3(5, 0, 0);
+        Step(59);
+        Assert.True(!nora.isRolling && nora.isCrouching);
+        Assert.Equal(-1, nora.transform.localScale.x);
+    }
+
     protected static void Air(_Character c, float y) => c.transform.position = new Vector3(c.transform.position.x, y, 0);
 }
