@@ -401,7 +401,7 @@ public class Nora : _Character
                 canUseJB = true;
                 break;
             }
-            case "6A":
+            case "AntiAir":
             {
                 canUse5C = true;
                 canUse2C = true;

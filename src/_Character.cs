@@ -1572,7 +1572,7 @@ public class _Character : MonoBehaviour
                 canUseJB = true;
                 break;
 
-            case "6A":
+            case "AntiAir":
                 canUse5C = canUse2C = canUseOverhead = canUseLauncher = true;
                 break;
             case "5B":

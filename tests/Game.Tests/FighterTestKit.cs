@@ -7,7 +7,7 @@
 //   FighterTestKit.Touch(hb, bm.P2);     // OnTriggerEnter2D with P2's hurtbox, as physics would
 //
 // Before the fighters spawn it gives each prefab a tagged hurtbox collider (child 7), the inspector
-// flags for air jump, air dash, items and super, and blank prefabs for the effects, projectiles and
+// flags for air jump, air dash, hit cancels, items and super, and blank prefabs for the effects, projectiles and
 // burst they spawn, named as below (clones are named "<name>(Clone)"). Effects last 10 frames, the
 // item effect 30; the fireball waits 2 frames, then flies 5 s; the beam lasts 60 frames.
 using System;
@@ -31,7 +31,7 @@ public static class FighterTestKit
         var hurtbox = prefab.transform.GetChild(7).gameObject;
         hurtbox.tag = "Hurtbox";
         hurtbox.AddComponent<BoxCollider2D>();
-        (c.canAirJump, c.canAirDash, c.canUseItems, c.canUseSuper) = (true, true, true, true);
+        (c.canAirJump, c.canAirDash, c.canHitCancel, c.canUseItems, c.canUseSuper) = (true, true, true, true, true);
         c.dustEffect = Effect<HitEffect>("Dust", e => e.durationMax = 10);
         c.gustEffect = Effect<HitEffect>("Gust", e => e.durationMax = 10);
         c.magicSparkEffect = Effect<HitEffect>("MagicSpark", e => e.durationMax = 10);

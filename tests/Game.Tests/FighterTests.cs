@@ -19,6 +19,29 @@ public abstract class FighterTest : EngineTest
     protected static Controller Pad(_Character c) => c.GetComponent<Controller>();
     protected static void Hold(_Character c, float x, float y = 0) => Pad(c).OnMovement(new InputValue(new Vector2(x, y)));
     protected static void Step(int frames = 1) => PlayerLoop.RunFrames(frames);
+    protected static void Air(_Character c, float y) => c.transform.position = new Vector3(c.transform.position.x, y, 0);
+
+    protected static void Press(_Character c, string buttons)
+    {
+        foreach (char b in buttons)
+        {
+            if (b == 'A') Pad(c).OnAttackA();
+            if (b == 'B') Pad(c).OnAttackB();
+            if (b == 'C') Pad(c).OnAttackC();
+            if (b == 'F') Pad(c).OnFunction();
+            if (b == 'D') Pad(c).OnDash();
+            if (b == 'P') Pad(c).OnParry();
+        }
+    }
+
+    /// <summary>A hitbox on the attacker, turned on as the attack's clip would, touching the defender.</summary>
+    protected static T Hit<T>(_Character attacker, _Character defender, System.Action<T> configure = null) where T : Hitbox, new()
+    {
+        var hb = AddHitbox(attacker, configure);
+        hb.gameObject.SetActive(true);
+        Touch(hb, defender);
+        return hb;
+    }
 }
 
 public class FighterMovementTests : FighterTest
@@ -122,6 +145,106 @@ public class FighterMovementTests : FighterTest
         Assert.True(!nora.isRolling && nora.isCrouching);
         Assert.Equal(-1, nora.transform.localScale.x);
     }
+}
 
-    protected static void Air(_Character c, float y) => c.transform.position = new Vector3(c.transform.position.x, y, 0);
+public class FighterAttackTests : FighterTest
+{
+    [Fact]
+    public void AttackButtonsStartTheirAttacksStandingCrouchingAndJumping()
+    {
+        Start();
+        foreach (var (buttons, y, name) in new[] { ("A", 0, "5A"), ("B", 0, "5B"), ("C", 0, "5C"), ("A", -1, "2A"), ("B", -1, "2B"), ("C", -1, "2C"),
+            ("A", 2, "JA"), ("B", 2, "JB"), ("C", 2, "JC") })
+        {
+            Hold(deirdre, 0, y == -1 ? -1 : 0);
+            if (y == 2) Air(deirdre, 3);
+            Step(6);
+            Press(deirdre, buttons);
+            Step();
+            Assert.Equal((name, 19), (deirdre.currentAttackName, deirdre.currentFrameData));
+            Assert.True(deirdre._animator.GetBool(name) && !deirdre.canParry && !deirdre.canBurst && !deirdre.canUse5A);
+            Assert.Equal(y == -1, deirdre.isCrouching);
+            Air(deirdre, 0);
+            Step(20);
+            Assert.Equal(-1, deirdre.currentFrameData);
+        }
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AHitDealsProratedDamageHitStunHitStopKnockbackAndMeterThenOpensTheCancelInto5AA()
+    {
+        Start();
+        Press(nora, "A");
+        Step(6);
+        int noraSuper = nora.currentSuper, deirdreSuper = deirdre.currentSuper;
+        var hb = Hit<Hitbox>(nora, deirdre, h => (h.damage, h.proration, h.hKnockback, h.canHitCancel) = (100, 0.8f, 3, true));
+        Assert.Equal((900, 18, 0f, 7), (deirdre.currentHP, deirdre.hitStunLeft, Time.timeScale, bm.hitStopDuration));
+        Assert.True(deirdre.isInHitStun && !deirdre.isControllable);
+        Assert.Equal(new Vector2(3, 0), deirdre._rigidbody.velocity);
+        Assert.Equal((noraSuper + 10, deirdreSuper + 1), (nora.currentSuper, deirdre.currentSuper));
+        Assert.Equal((1, 0.8f), (nora.currentCombo, nora.currentComboProration));
+        Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
+
+        Touch(hb, deirdre);
+        Assert.Equal((820, 17, 2), (deirdre.currentHP, deirdre.hitStunLeft, nora.currentCombo));
+        Touch(hb, nora);
+        Assert.Equal((1000, 2), (nora.currentHP, nora.currentCombo));
+
+        Step(8);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(nora.canUse5AA && nora.canUse6B && !nora.canUse5C);
+        Press(nora, "A");
+        Step();
+        Assert.Equal("5AA", nora.currentAttackName);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AnAntiAirHitOpensItsCancelWindowForBothFighters()
+    {
+        Start();
+        foreach (var (attacker, defender) in new (_Character, _Character)[] { (nora, deirdre), (deirdre, nora) })
+        {
+            Hold(attacker, attacker.transform.localScale.x);
+            Press(attacker, "A");
+            Step(6);
+            Assert.Equal("AntiAir", attacker.currentAttackName);
+            Hit<Hitbox>(attacker, defender, h => h.canHitCancel = true);
+            Step(8);
+            Assert.True(attacker.canUse5C && attacker.canUseOverhead && attacker.canUseLauncher);
+            Hold(attacker, 0);
+            Step(40);
+        }
+        Assert.True(nora.canUseShoryu);
+        Assert.True(deirdre.canUse5C && deirdre.canUseOverhead && deirdre.canUseLauncher);
+    }
+}
+
+public class NoraTests : FighterTest
+{
+    static void Creation(_Character c)
+    {
+        if (c is Nora n) (n.fireballCreationFrame, n.C2BeginFrame) = (5, 0);
+    }
+
+    [Fact]
+    public void SpecialsStartOnTheirInputsAndSpendTheirMP()
+    {
+        Start(Creation);
+        foreach (var (x, y, buttons, name, cost) in new[] { (1, 0, "C", "Overhead", 0), (1, 0, "A", "AntiAir", 0), (-1, 0, "C", "Fireball", 0),
+            (0, 0, "F", "Launcher", 10), (1, 0, "F", "Tatsu", 50), (-1, 0, "F", "FlipKick", 50), (0, -2, "C", "J2C", 30), (0, -1, "F", "Shoryu", 80) })
+        {
+            nora.currentMP = 100;
+            Hold(nora, x, y < 0 ? -1 : 0);
+            if (y == -2) Air(nora, 3);
+            Press(nora, buttons);
+            Step();
+            Assert.Equal((name, 100 - cost), (nora.currentAttackName, nora.currentMP));
+            Hold(nora, 0);
+            Air(nora, 0);
+            Step(25);
+        }
+        Assert.Empty(errors);
+    }
 }
