@@ -532,7 +532,7 @@ public class Nora : _Character
                 }
             }
             //Special inputs
-            else if (functionInputBuffer > 0 && isGrounded && xAxis == -1f * _transform.localScale.x && canUseTatsu && currentMP >= 50)
+            else if (functionInputBuffer > 0 && isGrounded && xAxis == -1f * _transform.localScale.x && canUseFlipKick && currentMP >= 50)
             {
                 FlipKick();
                 return;
@@ -757,7 +757,7 @@ public class Nora : _Character
         canUseSuperFireball = allTrue || allDefault;
     }
 
-    public virtual void ToggleAirAttackUsability(bool allTrue = false)
+    public override void ToggleAirAttackUsability(bool allTrue = false)
     {
         canUseJA = allTrue;
         canUseJB = allTrue;

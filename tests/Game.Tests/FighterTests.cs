@@ -247,4 +247,35 @@ public class NoraTests : FighterTest
         }
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void AFireballCancelsIntoTatsuButNotFlipKick()
+    {
+        Start(Creation);
+        Hold(nora, -1);
+        Press(nora, "C");
+        Step(11);
+        Assert.True(nora.canUseTatsu && !nora.canUseFlipKick);
+        Press(nora, "F");
+        Step();
+        Assert.Equal(("Fireball", 100), (nora.currentAttackName, nora.currentMP));
+        Hold(nora, 1);
+        Step(4);
+        Press(nora, "F");
+        Step();
+        Assert.Equal(("Tatsu", 50), (nora.currentAttackName, nora.currentMP));
+    }
+
+    [Fact]
+    public void AJumpLocksHerAirAttacksUntilTheAirCooldownEnds()
+    {
+        Start();
+        Hold(nora, 0, 1);
+        Step(4);
+        Assert.True(!nora.canUseJA && !nora.canUseJ2C && !nora.canUseFireball && !nora.canUseSuperFireball);
+        Hold(nora, 0);
+        Air(nora, 3);
+        Step(5);
+        Assert.True(nora.canUseJA && nora.canUseJ2C && nora.canUseFireball && nora.canUseSuperFireball);
+    }
 }
