@@ -916,11 +916,11 @@ public class Nora : _Character
         bigSuperFireball.GetComponent<_Projectile>().ChangeStats(playerNumber, bm, 0, (int)_transform.localScale.x, 0);
     }
 
-    public override bool DefendCheck(AttackType attackType)
+    public override bool DefendCheck(AttackType attackType, int direction)
     {
         if (attackType != AttackType.Unblockable)
         {
-            // Blocks only when holding toward the facing direction, standing against highs and
+            // Blocks only when holding away from the attacker, standing against highs and
             // crouching against lows, idle and not in hit stun; then the result is
             // flipKickEndCheck. Other cases, and unblockable attacks, return true.
             if (direction == xAxis && (attackType != AttackType.High || !isCrouching) && (attackType != AttackType.Low || isCrouching) && !isInHitStun && currentAttackName == "")

@@ -2027,7 +2027,7 @@ public class _Character : MonoBehaviour
                         UpdateGravityScale();
                     }
                 }
-                else if (DefendCheck(attackType))
+                else if (DefendCheck(attackType, direction))
                 {
                     impulseSource.GenerateImpulseWithForce(1f);
                     //HIT:
@@ -2087,7 +2087,7 @@ public class _Character : MonoBehaviour
     }
 
     /// <summary> Returns true if the attack hits and false if it is blocked </summary>
-    public virtual bool DefendCheck(AttackType attackType)
+    public virtual bool DefendCheck(AttackType attackType, int direction)
     {
         // Block only when the attack is blockable, the input is held away from the attacker
         // (direction == xAxis), the height matches and the character is not already in hit stun.

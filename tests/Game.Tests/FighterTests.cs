@@ -279,3 +279,34 @@ public class NoraTests : FighterTest
         Assert.True(nora.canUseJA && nora.canUseJ2C && nora.canUseFireball && nora.canUseSuperFireball);
     }
 }
+
+public class BlockingTests : FighterTest
+{
+    static void Attack(Hitbox h, AttackType type) => (h.attackType, h.damage, h.chipDamage, h.hKnockbackBlocked) = (type, 100, 10, 2);
+
+    [Fact]
+    public void HoldingAwayAtTheRightHeightBlocksFromEitherSide()
+    {
+        Start();
+        foreach (var (attacker, defender) in new (_Character, _Character)[] { (nora, deirdre), (deirdre, nora) })
+        {
+            int away = (int)attacker.transform.localScale.x, hp = defender.currentHP, st = defender.currentST, meter = attacker.currentSuper;
+            foreach (var (type, y) in new[] { (AttackType.Mid, 0), (AttackType.Low, -1), (AttackType.High, 0) })
+            {
+                Hold(defender, away, y);
+                Step(4);
+                Hit<Hitbox>(attacker, defender, h => Attack(h, type));
+                Assert.True(defender.isInBlockStun && !defender.isControllable && !defender.isInHitStun, type + " from " + attacker.name);
+                Assert.Equal((11, y < 0), (defender.blockStunLeft, defender.isCrouching));
+                Assert.Equal((2f, 0f), (System.Math.Abs(defender._rigidbody.velocity.x), defender._rigidbody.velocity.y));
+                Assert.Equal(defender.transform.localScale.x, GameObject.Find("BlockEffect(Clone)").transform.localScale.x);
+                Step(12);
+                Assert.True(defender.isControllable);
+            }
+            Assert.Equal((hp - 30, st - 15, meter + 15), (defender.currentHP, defender.currentST, attacker.currentSuper));
+            Assert.Equal(0, attacker.currentCombo);
+            Hold(defender, 0);
+        }
+        Assert.Empty(errors);
+    }
+}
