@@ -309,4 +309,40 @@ public class BlockingTests : FighterTest
         }
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void WrongHeightUnblockableAndAttacksInProgressAreHit()
+    {
+        Start();
+        foreach (var (type, y, attacking) in new[] { (AttackType.Low, 0, false), (AttackType.High, -1, false), (AttackType.Unblockable, 0, false), (AttackType.Mid, 0, true) })
+        {
+            Hold(deirdre, 1, y);
+            Step(4);
+            if (attacking) { Press(deirdre, "B"); Step(); }
+            Hit<Hitbox>(nora, deirdre, h => Attack(h, type));
+            Assert.True(deirdre.isInHitStun && !deirdre.isInBlockStun, type.ToString());
+            Assert.Equal(type != AttackType.Mid && type != AttackType.Unblockable, GameObject.Find("Mixup(Clone)") != null);
+            Hold(deirdre, 0);
+            Step(40);
+        }
+        Assert.Equal(600, deirdre.currentHP);
+    }
+
+    [Fact]
+    public void BlockingWithTheLastStaminaBreaksTheGuardWhichEndsWithHalfStamina()
+    {
+        Start();
+        deirdre.currentST = 5;
+        Hold(deirdre, 1);
+        Step();
+        Hit<Hitbox>(nora, deirdre, h => Attack(h, AttackType.Mid));
+        Assert.True(deirdre.isInGuardbreak && !deirdre.isInBlockStun && !deirdre.canMove);
+        Assert.Equal((990, 0), (deirdre.currentHP, deirdre.currentST));
+        Assert.NotNull(GameObject.Find("GuardbreakEffect(Clone)"));
+        Step(88);
+        Assert.True(deirdre.isInGuardbreak);
+        Step();
+        Assert.True(!deirdre.isInGuardbreak && deirdre.canMove);
+        Assert.Equal(50, deirdre.currentST);
+    }
 }
