@@ -2302,6 +2302,7 @@ public class _Character : MonoBehaviour
         {
             currentFrameData = 1;
             isGrabbing = false;
+            grabConnectedTimeLeft = 0;
             FrameCheck();
         }
         else

@@ -346,3 +346,73 @@ public class BlockingTests : FighterTest
         Assert.Equal(50, deirdre.currentST);
     }
 }
+
+public class ParryAndGrabTests : FighterTest
+{
+    [Fact]
+    public void AParryFreezesTheFightAndOnlyAPerfectOneInTheFirstFramesRefundsStamina()
+    {
+        Start();
+        foreach (var perfect in new[] { true, false })
+        {
+            deirdre.currentST = 50;
+            Press(deirdre, "P");
+            Assert.True(deirdre.isParrying);
+            if (!perfect) Step(4);
+            Hit<Hitbox>(nora, deirdre, h => h.damage = 100);
+            Assert.True(deirdre.parryConnected && !deirdre.isParrying && !deirdre.isInHitStun);
+            Assert.Equal((1000, perfect ? 60 : 50, 0f), (deirdre.currentHP, deirdre.currentST, Time.timeScale));
+            Assert.Equal((perfect ? 7 : 10, perfect ? 12 : 6), (deirdre.parryTimeConnectedLeft, bm.parryTimeLeft));
+            Assert.Equal(perfect, nora.GetComponent<SpriteRenderer>().color.g == 0);
+            Step(bm.parryTimeLeft);
+            Assert.Equal(1f, Time.timeScale);
+            Step(30);
+            Assert.True(deirdre.canParry && !deirdre.parryConnected);
+        }
+    }
+
+    [Fact]
+    public void TwoButtonsGrabAndTheHeldDirectionPicksTheThrow()
+    {
+        Start();
+        var forward = nora.transform.GetChild(4).GetChild(0).GetChild(0);
+        var back = nora.transform.GetChild(4).GetChild(1).GetChild(0);
+        (forward.localPosition, back.localPosition) = (new Vector3(1.5f, 0, 0), new Vector3(-1.5f, 0, 0));
+        foreach (var (x, throwName, position) in new[] { (1, "ForwardThrow", forward), (-1, "BackwardThrow", back) })
+        {
+            Press(nora, "AB");
+            Step();
+            Assert.Equal("Grab", nora.currentAttackName);
+            Hit<Hitbox>(nora, deirdre, h => h.attackType = AttackType.Grab);
+            Assert.True(deirdre.isBeingGrabbed && !deirdre.isControllable && nora.grabConnected);
+            Hold(nora, x);
+            Step(5);
+            Assert.Equal(throwName, nora.currentAttackName);
+            Step();
+            Assert.Equal(position.position, deirdre.transform.position);
+            Hit<HitboxThrow>(nora, deirdre, h => (h.damage, h.isFinalHit) = (100, true));
+            Assert.True(!deirdre.isBeingGrabbed && deirdre.isInHitStun);
+            Hold(nora, 0);
+            Step(60);
+        }
+        Assert.Equal(800, deirdre.currentHP);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheGrabbedFighterTechsWithTwoButtonsInTheWindow()
+    {
+        Start();
+        Press(nora, "BC");
+        Step();
+        Hit<Hitbox>(nora, deirdre, h => h.attackType = AttackType.Grab);
+        Step(2);
+        Press(deirdre, "AC");
+        Step();
+        Assert.True(!deirdre.isBeingGrabbed && deirdre.grabTechCooldownLeft > 0 && !nora.isGrabbing);
+        Assert.Equal(0, deirdre.grabTechTimeLeft);
+        Step(10);
+        Assert.True(deirdre.isControllable && nora.isControllable);
+        Assert.Equal((1000, -1, ""), (deirdre.currentHP, nora.currentFrameData, nora.currentAttackName));
+    }
+}
