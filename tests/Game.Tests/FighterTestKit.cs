@@ -76,7 +76,7 @@ public static class FighterTestKit
                 hb.tag = "Projectile";
                 hb.AddComponent<BoxCollider2D>();
                 var h = hitboxes == 1 ? hb.AddComponent<_ProjectileHitbox>() : hb.AddComponent<SuperbeamHitbox>();
-                (h.damage, h.hitStun, h.hitStop) = (100, 20, 5);
+                (h.damage, h.hitStun, h.hitStop, h.isSuper) = (100, 20, 5, hitboxes == 2);
             }
             var range = N(p.gameObject, "GuardRange", false);
             range.AddComponent<GuardRange>().isProjectile = true;

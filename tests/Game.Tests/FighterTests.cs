@@ -10,10 +10,18 @@ public abstract class FighterTest : EngineTest
     protected Nora nora;
     protected Deirdre deirdre;
 
-    protected void Start(System.Action<_Character> configure = null)
+    protected void Start(System.Action<_Character> configure = null, string p2 = "Deirdre")
     {
-        bm = Fight(NewGameManager(), configure);
-        (nora, deirdre) = ((Nora)bm.P1, (Deirdre)bm.P2);
+        var gm = NewGameManager();
+        (gm.p1Character, gm.p2Character) = ("Nora", p2);
+        bm = Fight(gm, configure);
+        (nora, deirdre) = ((Nora)bm.P1, bm.P2 as Deirdre);
+    }
+
+    /// <summary>Nora's fireball leaves her hand 5 frames in.</summary>
+    protected static void Creation(_Character c)
+    {
+        if (c is Nora n) n.fireballCreationFrame = 5;
     }
 
     protected static Controller Pad(_Character c) => c.GetComponent<Controller>();
@@ -223,11 +231,6 @@ public class FighterAttackTests : FighterTest
 
 public class NoraTests : FighterTest
 {
-    static void Creation(_Character c)
-    {
-        if (c is Nora n) (n.fireballCreationFrame, n.C2BeginFrame) = (5, 0);
-    }
-
     [Fact]
     public void SpecialsStartOnTheirInputsAndSpendTheirMP()
     {
@@ -414,5 +417,43 @@ public class ParryAndGrabTests : FighterTest
         Step(10);
         Assert.True(deirdre.isControllable && nora.isControllable);
         Assert.Equal((1000, -1, ""), (deirdre.currentHP, nora.currentFrameData, nora.currentAttackName));
+    }
+}
+
+public class ProjectileTests : FighterTest
+{
+    static GameObject Fireball(Nora n)
+    {
+        Hold(n, -n.transform.localScale.x);
+        Press(n, "C");
+        Step(5);
+        Hold(n, 0);
+        return GameObject.FindGameObjectsWithTag("Projectile").Last().transform.parent.gameObject;
+    }
+
+    [Fact]
+    public void TheFireballWaitsThenFliesUntilItExpiresOrHits()
+    {
+        Start(Creation);
+        var fireball = Fireball(nora);
+        Assert.Equal((-1.5f, 1f), (fireball.transform.position.x, fireball.transform.localScale.x));
+        Assert.True(nora.fireballOnScreen);
+        Step();
+        Assert.Equal(new Vector2(0, 0), fireball.GetComponent<Rigidbody2D>().velocity);
+        Assert.True(fireball.GetComponent<Animator>().GetBool("Phase2"));
+        Step();
+        Assert.Equal(new Vector2(10, 0), fireball.GetComponent<Rigidbody2D>().velocity);
+        Step(298);
+        Assert.True(nora.fireballOnScreen);
+        Step(3);
+        Assert.True(GameObject.Find("Fireball(Clone)") == null && !nora.fireballOnScreen);
+
+        fireball = Fireball(nora);
+        Touch(fireball.transform.GetChild(0), deirdre);
+        Assert.True(deirdre.isInHitStun);
+        Assert.Equal(900, deirdre.currentHP);
+        Step();
+        Assert.Null(GameObject.Find("Fireball(Clone)"));
+        Assert.Empty(errors);
     }
 }
