@@ -63,7 +63,7 @@ public static class FighterTestKit
         return UnityEditor.PrefabUtility.SaveAsPrefabAsset(go, "Assets/Prefabs/" + name + ".prefab");
     }
 
-    // A projectile: its hitboxes (tag Projectile, 100 damage, hit stun 20), then its guard range.
+    // A projectile: its hitboxes (tag Projectile, 100 damage, proration 0.9, hit stun 20), then its guard range.
     static GameObject Projectile<T>(string name, int hitboxes, Action<T> configure) where T : _Projectile, new()
     {
         return Effect<T>(name, p =>
@@ -76,7 +76,7 @@ public static class FighterTestKit
                 hb.tag = "Projectile";
                 hb.AddComponent<BoxCollider2D>();
                 var h = hitboxes == 1 ? hb.AddComponent<_ProjectileHitbox>() : hb.AddComponent<SuperbeamHitbox>();
-                (h.damage, h.hitStun, h.hitStop, h.isSuper) = (100, 20, 5, hitboxes == 2);
+                (h.damage, h.proration, h.hitStun, h.hitStop, h.isSuper) = (100, 0.9f, 20, 5, hitboxes == 2);
             }
             var range = N(p.gameObject, "GuardRange", false);
             range.AddComponent<GuardRange>().isProjectile = true;

@@ -456,4 +456,51 @@ public class ProjectileTests : FighterTest
         Assert.Null(GameObject.Find("Fireball(Clone)"));
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void TwoProjectilesClashAndTheOneWithHPLeftFliesOn()
+    {
+        Start(Creation, "Nora");
+        var p2 = (Nora)bm.P2;
+        var mine = Fireball(nora);
+        var theirs = Fireball(p2);
+        theirs.GetComponent<Fireball>().HP = 150;
+        nora.isInGuardRange = true;
+        Touch(mine.transform.GetChild(0), p2);
+        mine.transform.GetChild(0).gameObject.SendMessage("OnTriggerEnter2D", theirs.transform.GetChild(0).GetComponent<Collider2D>());
+        theirs.transform.GetChild(0).gameObject.SendMessage("OnTriggerEnter2D", mine.transform.GetChild(0).GetComponent<Collider2D>());
+        Step();
+        Assert.Equal(50, theirs.GetComponent<Fireball>().HP);
+        Assert.True(GameObject.Find("Fireball(Clone)") == theirs && p2.fireballOnScreen && !nora.fireballOnScreen);
+        Assert.False(p2.isInGuardRange);
+    }
+
+    [Fact]
+    public void TheSuperFreezesTheFightAndFiresABeamThatHitsWithoutBreaking()
+    {
+        Start();
+        nora.currentSuper = 40;
+        Press(nora, "AF");
+        Step(6);
+        Assert.Equal(("", 40), (nora.currentAttackName, nora.currentSuper));
+
+        nora.currentSuper = 100;
+        Press(nora, "AF");
+        Step();
+        Assert.Equal(("SuperFireball", 50, 0f), (nora.currentAttackName, nora.currentSuper, Time.timeScale));
+        Assert.True(bm.superAnimator.GetBool("Darken") && nora.superFlashAnimator.GetBool("Nora") && !nora.canUseSuper && !deirdre.canUseSuper);
+        var beam = GameObject.Find("Superbeam(Clone)");
+        Assert.Equal(new Vector3(9, 0.25f, -1), beam.transform.position);
+        Step(13);
+        Assert.True(Time.timeScale == 1 && nora.canUseSuper);
+        int meter = deirdre.currentSuper;
+        Touch(beam.transform.GetChild(0), deirdre);
+        Touch(beam.transform.GetChild(1), deirdre);
+        Step();
+        Assert.Equal((810, meter), (deirdre.currentHP, deirdre.currentSuper));
+        Assert.Same(beam, GameObject.Find("Superbeam(Clone)"));
+        Step(60);
+        Assert.Null(GameObject.Find("Superbeam(Clone)"));
+        Assert.Empty(errors);
+    }
 }
