@@ -348,6 +348,24 @@ public class BlockingTests : FighterTest
         Assert.True(!deirdre.isInGuardbreak && deirdre.canMove);
         Assert.Equal(50, deirdre.currentST);
     }
+
+    [Fact]
+    public void InTheOpponentsGuardRangeHoldingAwayStandsStillToBlock()
+    {
+        Start();
+        var range = BattleScene.N(nora.gameObject, "GuardRange", false);
+        range.AddComponent<GuardRange>();
+        range.SetActive(true);
+        Touch(range.transform, nora);
+        Touch(range.transform, deirdre);
+        Assert.True(deirdre.isInGuardRange && !nora.isInGuardRange);
+        Hold(deirdre, 1);
+        Step();
+        Assert.Equal(new Vector2(0, 0), deirdre._rigidbody.velocity);
+        range.SendMessage("OnTriggerExit2D", Hurtbox(deirdre));
+        Step();
+        Assert.Equal(new Vector2(7, 0), deirdre._rigidbody.velocity);
+    }
 }
 
 public class ParryAndGrabTests : FighterTest
