@@ -18,9 +18,6 @@ public class BurstHitbox : Hitbox
 		{
             AttackLevelValues(attackLevel);
 			col.transform.parent.gameObject.GetComponent<_Character>().Attacked(damage, chipDamage, proration, hitStun, blockStun, (int)transform.parent.transform.localScale.x, attackType, hKnockback, vKnockback, hKnockbackAir, vKnockbackAir, hKnockbackBlocked, vKnockbackBlocked, knockdownLevel, hitStop, causesWallBounce, causesWallSplat, isSuper, hitSoundEffect, blockSoundEffect, canHitCancel, canJumpCancel);
-			// The recoil direction comes from the grandparent's x scale, while the hit direction
-			// passed to Attacked comes from the parent's.
-			userRB.AddForce(new Vector2(selfHKnockback * (int)transform.parent.parent.transform.localScale.x, selfVKnockback), ForceMode2D.Impulse);
             col.transform.parent.gameObject.GetComponent<_Character>().SpawnHitEffect(rotation, distanceX, distanceY, hitEffect);
         }
 	}

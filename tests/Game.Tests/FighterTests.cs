@@ -522,3 +522,66 @@ public class ProjectileTests : FighterTest
         Assert.Empty(errors);
     }
 }
+
+public class DeirdreAndBurstTests : FighterTest
+{
+    [Fact]
+    public void Her2AHitInACornerComboPushesHerOutEachStep()
+    {
+        Start(c => c.canHitCancel = !(c is Deirdre));
+        (nora.transform.position, deirdre.transform.position) = (new Vector3(-13, 0, 0), new Vector3(-12.5f, 0, 0));
+        Hold(deirdre, 0, -1);
+        Step(4);
+        Press(deirdre, "A");
+        Step();
+        Assert.Equal("2A", deirdre.currentAttackName);
+        Hit<Hitbox>(deirdre, nora, h => h.canHitCancel = true);
+        Step(8);
+        Assert.Equal(new Vector2(2, 0), deirdre._rigidbody.velocity);
+        Assert.Equal(-12.25f, deirdre.transform.position.x);
+        Step(3);
+        Assert.Equal(-11.5f, deirdre.transform.position.x);
+    }
+
+    [Fact]
+    public void HerFunctionLaunchesAndTwoButtonsGrabThroughTheDefaultChecker()
+    {
+        Start();
+        Press(deirdre, "F");
+        Step();
+        Assert.Equal(("Launcher", 90), (deirdre.currentAttackName, deirdre.currentMP));
+        Assert.True(bm.specialAnimator.GetBool("Darken"));
+        Step(25);
+        Press(deirdre, "BC");
+        Step();
+        Assert.Equal("Grab", deirdre.currentAttackName);
+    }
+
+    [Fact]
+    public void FunctionAndDashWithAFullMeterBurstsTheOpponentAwayAndTheMeterRefills()
+    {
+        Start();
+        Press(nora, "FD");
+        Step();
+        Assert.True(nora.isInBurst && !nora.isControllable && !nora.isDashing);
+        Assert.Equal((1, 0f), (nora.currentBurst, nora._rigidbody.gravityScale));
+        var burst = GameObject.Find("Burst(Clone)");
+        Assert.Equal(new Vector3(-3, 0, -1), burst.transform.position);
+        Touch(burst.transform.GetChild(0), nora);
+        Touch(burst.transform.GetChild(0), deirdre);
+        Assert.Equal((1000, 950), (nora.currentHP, deirdre.currentHP));
+        Assert.True(deirdre.knockdownLevel == 1 && deirdre.isInHitStun);
+        Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
+        Step(40);
+        Assert.Null(GameObject.Find("Burst(Clone)"));
+        Assert.True(!nora.isInBurst && nora.isControllable);
+        Press(nora, "FD");
+        Step();
+        Assert.False(nora.isInBurst);
+        var meter = GameObject.Find("UI").transform.GetChild(1).GetChild(1).GetChild(3);
+        Assert.True(PlayerLoop.RunUntil(() => nora.currentBurst == nora.maxBurst, 3600));
+        Assert.True(meter.GetComponent<Animator>().GetBool("Full"));
+        Assert.Equal(3600, meter.GetComponent<UnityEngine.UI.Slider>().value);
+        Assert.Empty(errors);
+    }
+}
