@@ -2206,7 +2206,7 @@ public class _Character : MonoBehaviour
             KnockdownBegin(newKnockdownLevel);
         }
 
-        if (knockdownLevel == 0)
+        if (newKnockdownLevel == 0)
         {
             isInKnockdown = false;
             knockdownAirCheck = false;

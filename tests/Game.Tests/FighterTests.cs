@@ -585,3 +585,50 @@ public class DeirdreAndBurstTests : FighterTest
         Assert.Empty(errors);
     }
 }
+
+public class KnockdownAndWallTests : FighterTest
+{
+    [Fact]
+    public void AKnockdownHitKnocksDownOnTheGroundOrOnLandingAndTheFighterGetsUp()
+    {
+        Start();
+        Hit<Hitbox>(nora, deirdre, h => h.knockdownLevel = 2);
+        Assert.True(deirdre.isInKnockdown && !deirdre.solidColliderGrounded.activeSelf);
+        Assert.Equal(60, deirdre.knockdownTimeLeft);
+        Assert.True(PlayerLoop.RunUntil(() => !deirdre.isInKnockdown, 90));
+        Assert.True(deirdre.isInKnockdownRecovery && deirdre.solidColliderGrounded.activeSelf && !deirdre.canMove);
+        Step(12);
+        Assert.True(!deirdre.isInKnockdownRecovery && deirdre.canMove && deirdre.canUse5A);
+
+        Hit<Hitbox>(nora, deirdre, h => (h.knockdownLevel, h.vKnockbackAir, h.vKnockback) = (1, 10, 10));
+        Assert.True(!deirdre.isInKnockdown && !deirdre.isControllable);
+        Assert.Equal(10, deirdre._rigidbody.mass);
+        Air(deirdre, 3);
+        Step(10);
+        Air(deirdre, 0);
+        Step();
+        Assert.True(deirdre.isInKnockdown);
+        Assert.Equal((30f, 1f), (deirdre.knockdownTimeLeft, deirdre._rigidbody.mass));
+    }
+
+    [Fact]
+    public void AWallBounceHitBouncesOffTheWallOnceAndAWallSplatHoldsTheFighterThere()
+    {
+        Start();
+        var wall = new GameObject("Wall").AddComponent<WallBounceCollider>();
+        (wall.wallBounceVelocityX, wall.wallBounceVelocityY) = (-10, 20);
+        Hit<Hitbox>(nora, deirdre, h => (h.causesWallBounce, h.vKnockback) = (true, 5));
+        wall.gameObject.SendMessage("OnTriggerStay2D", Hurtbox(deirdre));
+        wall.gameObject.SendMessage("OnTriggerStay2D", Hurtbox(deirdre));
+        Assert.Equal((1, 1f), (deirdre.currentWallBounceCount, deirdre.transform.localScale.x));
+        Assert.Equal(new Vector2(-1, 2), deirdre._rigidbody.velocity);
+        Step(40);
+        Assert.Equal(-1, deirdre.transform.localScale.x);
+
+        Hit<Hitbox>(nora, deirdre, h => h.causesWallSplat = true);
+        wall.gameObject.SendMessage("OnTriggerStay2D", Hurtbox(deirdre));
+        Assert.True(deirdre.isInWallSplat);
+        Assert.Equal((1f, 0f, 1), (deirdre.transform.position.y, deirdre._rigidbody.gravityScale, deirdre.currentWallSplatCount));
+        Assert.Equal(new Vector2(0, 0), deirdre._rigidbody.velocity);
+    }
+}
