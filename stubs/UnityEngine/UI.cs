@@ -67,7 +67,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
+        float current;
         public float maxValue { get; set; } = 1;
-        public float value { get; set; }
+        /// <summary>Kept between 0 and maxValue, as the engine's slider keeps it.</summary>
+        public float value { get => current; set => current = System.Math.Max(0, System.Math.Min(value, maxValue)); }
     }
 }

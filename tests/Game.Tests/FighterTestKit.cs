@@ -1,7 +1,8 @@
 // Test helper: a battle (BattleScene) with both fighters ready to fight, and the parts a fight's
 // clips and physics stand for.
 //
-//   var bm = FighterTestKit.Fight(gm);   // no intro: runs until both fighters are controllable
+//   var bm = FighterTestKit.Fight(gm);   // no intro: runs until both fighters are controllable;
+//                                        // optional: configure each fighter prefab, set up the scene
 //   var hb = FighterTestKit.AddHitbox<Hitbox>(bm.P1, h => h.damage = 100);  // inactive, under child 3
 //   hb.gameObject.SetActive(true);       // where the attack's clip would turn it on
 //   FighterTestKit.Touch(hb, bm.P2);     // OnTriggerEnter2D with P2's hurtbox, as physics would
@@ -16,10 +17,11 @@ using static BattleScene;
 
 public static class FighterTestKit
 {
-    public static BattleManager Fight(GameManager gm, Action<_Character> configure = null)
+    public static BattleManager Fight(GameManager gm, Action<_Character> configure = null, Action<BattleManager> scene = null)
     {
         gm.canIntro = false;
         var bm = Build(gm);
+        scene?.Invoke(bm);
         foreach (var prefab in new[] { bm.noraPrefab, bm.deirdrePrefab, bm.noraTrainingPrefab }) Equip(prefab, configure);
         PlayerLoop.RunUntil(() => bm.P1 != null && bm.P1.isControllable && bm.P2.isControllable);
         return bm;

@@ -10,11 +10,13 @@ public abstract class FighterTest : EngineTest
     protected Nora nora;
     protected Deirdre deirdre;
 
-    protected void Start(System.Action<_Character> configure = null, string p2 = "Deirdre")
+    protected GameManager gm;
+
+    protected void Start(System.Action<_Character> configure = null, string p2 = "Deirdre", System.Action<BattleManager> scene = null)
     {
-        var gm = NewGameManager();
+        gm ??= NewGameManager();
         (gm.p1Character, gm.p2Character) = ("Nora", p2);
-        bm = Fight(gm, configure);
+        bm = Fight(gm, configure, scene);
         (nora, deirdre) = ((Nora)bm.P1, bm.P2 as Deirdre);
     }
 
@@ -630,5 +632,89 @@ public class KnockdownAndWallTests : FighterTest
         Assert.True(deirdre.isInWallSplat);
         Assert.Equal((1f, 0f, 1), (deirdre.transform.position.y, deirdre._rigidbody.gravityScale, deirdre.currentWallSplatCount));
         Assert.Equal(new Vector2(0, 0), deirdre._rigidbody.velocity);
+    }
+}
+
+public class MeterAndItemTests : FighterTest
+{
+    static Transform Bars(int player) => GameObject.Find("UI").transform.GetChild(player).GetChild(1);
+
+    [Fact]
+    public void StaminaAndMagicRegenerateAfterTheirCooldownsAndSuperMeterFillsItsBars()
+    {
+        gm = NewGameManager();
+        gm.p1Meter = 295;
+        Start();
+        var superbar = GameObject.Find("UI2").transform.GetChild(0).GetChild(0);
+        Assert.Equal(new[] { 100f, 100f, 95f, 0f, 0f }, Enumerable.Range(0, 5).Select(i => superbar.GetChild(0).GetChild(i).GetComponent<UnityEngine.UI.Slider>().value));
+        Assert.Equal("2", superbar.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+        Hit<Hitbox>(nora, deirdre, h => h.damage = 50);
+        Assert.Equal((300, "3", true), (nora.currentSuper, superbar.GetChild(1).GetComponent<UnityEngine.UI.Text>().text, superbar.GetChild(2).gameObject.activeSelf));
+        Step(60);
+
+        Press(nora, "D");
+        Press(deirdre, "F");
+        Step();
+        Assert.Equal((95, 90), (nora.currentST, deirdre.currentMP));
+        Step(50);
+        Assert.Equal((95, 90), (nora.currentST, deirdre.currentMP));
+        Step(15);
+        Assert.Equal((100, 94), (nora.currentST, deirdre.currentMP));
+        Assert.Equal("94", Bars(2).GetChild(2).GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void TheHPAfterfillWaitsThenDrainsBehindTheHPBar()
+    {
+        Start();
+        var afterfill = Bars(2).GetChild(0).GetChild(0).GetComponent<BattleSceneAfterfill>();
+        (afterfill.sliderChangeLagMax, afterfill.sliderDiminishRate) = (5, 30);
+        Hit<Hitbox>(nora, deirdre, h => h.damage = 100);
+        Assert.Equal((900f, 1000f), (Bars(2).GetChild(0).GetComponent<UnityEngine.UI.Slider>().value, afterfill.slider.value));
+        Step(5);
+        Assert.Equal(1000, afterfill.slider.value);
+        Step(4);
+        Assert.Equal((880f, 900), (afterfill.slider.value, afterfill.currentSliderValue));
+    }
+
+    [Fact]
+    public void ParryWithAButtonDrinksThatSlotsPotionAndEmptiesItsIcon()
+    {
+        Start(scene: b => b.itemSelectP1Items.AddRange(new[] { "Crimson Potion", "Azure Potion" }));
+        var icons = GameObject.Find("UI2").transform.GetChild(0).GetChild(0).GetChild(3);
+        Assert.True(icons.GetChild(1).GetComponent<Animator>().GetBool("Azure Potion") && icons.GetChild(1).GetComponent<Animator>().GetBool("hasSingleUseItem"));
+        Hit<Hitbox>(deirdre, nora, h => h.damage = 700);
+        Step(40);
+        Press(nora, "F");
+        Step(25);
+        Assert.Equal((300, 90), (nora.currentHP, nora.currentMP));
+        Press(nora, "A");
+        Press(nora, "P");
+        Assert.Equal((800, "Item", false), (nora.currentHP, nora.currentAttackName, nora.isParrying));
+        Assert.False(icons.GetChild(0).GetComponent<Animator>().GetBool("hasSingleUseItem"));
+        Assert.NotNull(GameObject.Find("ItemUseEffect(Clone)"));
+        Step(31);
+        Press(nora, "B");
+        Press(nora, "P");
+        Assert.Equal(100, nora.currentMP);
+        Step(31);
+        Press(nora, "A");
+        Press(nora, "P");
+        Assert.Equal(("", 800), (nora.currentAttackName, nora.currentHP));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void InTrainingTheTrainingFightersHPRegenerates()
+    {
+        gm = NewGameManager();
+        gm.trainingSelect = true;
+        Start();
+        Assert.True(nora.isTraining);
+        Hit<Hitbox>(deirdre, nora, h => h.damage = 100);
+        Step(20);
+        Assert.Equal(900, nora.currentHP);
+        Step(10);
+        Assert.InRange(nora.currentHP, 901, 910);
     }
 }
