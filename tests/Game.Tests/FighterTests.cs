@@ -693,7 +693,11 @@ public class MeterAndItemTests : FighterTest
         Assert.Equal((800, "Item", false), (nora.currentHP, nora.currentAttackName, nora.isParrying));
         Assert.False(icons.GetChild(0).GetComponent<Animator>().GetBool("hasSingleUseItem"));
         Assert.NotNull(GameObject.Find("ItemUseEffect(Clone)"));
-        Step(31);
+        Step(29);
+        Assert.NotNull(GameObject.Find("ItemUseEffect(Clone)"));
+        Step();
+        Assert.Null(GameObject.Find("ItemUseEffect(Clone)"));
+        Step();
         Press(nora, "B");
         Press(nora, "P");
         Assert.Equal(100, nora.currentMP);
@@ -716,5 +720,51 @@ public class MeterAndItemTests : FighterTest
         Assert.Equal(900, nora.currentHP);
         Step(10);
         Assert.InRange(nora.currentHP, 901, 910);
+    }
+}
+
+public class EffectTests : FighterTest
+{
+    [Fact]
+    public void EffectsFaceTheRightWayAndDestroyThemselvesAfterTheirDurations()
+    {
+        Start();
+        Hit<Hitbox>(nora, deirdre, h => h.rotation = 30);
+        var hit = GameObject.Find("HitEffect(Clone)").transform;
+        Assert.Equal((4.5f, 1f, 30f), (hit.position.x, hit.localScale.x, hit.eulerAngles.z));
+        Step(10);
+        Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
+        Step();
+        Assert.Null(GameObject.Find("HitEffect(Clone)"));
+        Hold(nora, -1);
+        Step(30);
+        Hit<Hitbox>(deirdre, nora, h => h.attackType = AttackType.Mid);
+        var block = GameObject.Find("BlockEffect(Clone)").transform;
+        Assert.Equal((-2.75f, 1f), (block.position.x, block.localScale.x));
+        Step(10);
+        Assert.NotNull(GameObject.Find("BlockEffect(Clone)"));
+        Step();
+        Assert.Null(GameObject.Find("BlockEffect(Clone)"));
+
+        Press(nora, "D");
+        Step(4);
+        Assert.Equal(-1, GameObject.Find("Dust(Clone)").transform.localScale.x);
+        Step(40);
+        Assert.Null(GameObject.Find("Dust(Clone)"));
+    }
+
+    [Fact]
+    public void TheShadowGrowsWhileCrouchingAndHidesWithItsFighter()
+    {
+        Start();
+        var shadow = nora.transform.GetChild(0).GetComponent<Animator>();
+        Step();
+        Assert.Equal(0, shadow.GetInteger("ShadowSize"));
+        Hold(nora, 0, -1);
+        Step(2);
+        Assert.Equal(1, shadow.GetInteger("ShadowSize"));
+        nora.BecomeInvisible();
+        Assert.Equal(0, shadow.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(0, nora.GetComponent<SpriteRenderer>().color.a);
     }
 }
