@@ -1,3 +1,6 @@
+// Fighter tests: Nora (P1) and Deirdre (P2) in a battle (FighterTestKit), played through the
+// Controller's On* messages; hitboxes are turned on where clips would, and contacts, launches and
+// landings are made as physics would (Touch, Air).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -6,11 +9,10 @@ using static FighterTestKit;
 
 public abstract class FighterTest : EngineTest
 {
+    protected GameManager gm;
     protected BattleManager bm;
     protected Nora nora;
     protected Deirdre deirdre;
-
-    protected GameManager gm;
 
     protected void Start(System.Action<_Character> configure = null, string p2 = "Deirdre", System.Action<BattleManager> scene = null)
     {
@@ -401,6 +403,7 @@ public class ParryAndGrabTests : FighterTest
         var forward = nora.transform.GetChild(4).GetChild(0).GetChild(0);
         var back = nora.transform.GetChild(4).GetChild(1).GetChild(0);
         (forward.localPosition, back.localPosition) = (new Vector3(1.5f, 0, 0), new Vector3(-1.5f, 0, 0));
+        Hold(deirdre, 1, -1);
         foreach (var (x, throwName, position) in new[] { (1, "ForwardThrow", forward), (-1, "BackwardThrow", back) })
         {
             Press(nora, "AB");
@@ -413,7 +416,7 @@ public class ParryAndGrabTests : FighterTest
             Assert.Equal(throwName, nora.currentAttackName);
             Step();
             Assert.Equal(position.position, deirdre.transform.position);
-            Hit<HitboxThrow>(nora, deirdre, h => (h.damage, h.isFinalHit) = (100, true));
+            Hit<HitboxThrow>(nora, deirdre, h => (h.damage, h.isFinalHit, h.attackType) = (100, true, AttackType.Unblockable));
             Assert.True(!deirdre.isBeingGrabbed && deirdre.isInHitStun);
             Hold(nora, 0);
             Step(60);
