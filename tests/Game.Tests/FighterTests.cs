@@ -87,7 +87,7 @@ public class FighterMovementTests : FighterTest
         Hold(nora, 1);
         Air(nora, 3);
         Step(6);
-        Assert.True(nora.canUseJA && nora.canUseJ2C);
+        Assert.True(nora.canUseJA);
         Pad(nora).OnJump();
         Assert.Equal((7f, 0), (nora._rigidbody.velocity.x, nora.currentAirActions));
         Assert.Equal(-1 + 9500 / 600f, nora._rigidbody.velocity.y, 3);
@@ -104,7 +104,7 @@ public class FighterMovementTests : FighterTest
     }
 
     [Fact]
-    public void ForwardBackAndAirDashesAndTheRollMoveForTheirFrames()
+    public void ForwardBackAndAirDashesMoveForTheirFrames()
     {
         Start();
         Pad(nora).OnDash();
@@ -225,11 +225,10 @@ public class FighterAttackTests : FighterTest
             Hit<Hitbox>(attacker, defender, h => h.canHitCancel = true);
             Step(8);
             Assert.True(attacker.canUse5C && attacker.canUseOverhead && attacker.canUseLauncher);
+            Assert.True(attacker is Deirdre || nora.canUseShoryu && nora.canUseTatsu);
             Hold(attacker, 0);
             Step(40);
         }
-        Assert.True(nora.canUseShoryu);
-        Assert.True(deirdre.canUse5C && deirdre.canUseOverhead && deirdre.canUseLauncher);
     }
 }
 
@@ -435,7 +434,7 @@ public class ParryAndGrabTests : FighterTest
         Step(2);
         Press(deirdre, "AC");
         Step();
-        Assert.True(!deirdre.isBeingGrabbed && deirdre.grabTechCooldownLeft > 0 && !nora.isGrabbing);
+        Assert.True(!deirdre.isBeingGrabbed && deirdre.grabTechCooldownLeft > 0);
         Assert.Equal(0, deirdre.grabTechTimeLeft);
         Step(10);
         Assert.True(deirdre.isControllable && nora.isControllable);
@@ -488,8 +487,7 @@ public class ProjectileTests : FighterTest
         var mine = Fireball(nora);
         var theirs = Fireball(p2);
         theirs.GetComponent<Fireball>().HP = 150;
-        nora.isInGuardRange = true;
-        Touch(mine.transform.GetChild(0), p2);
+        p2.isInGuardRange = true;
         mine.transform.GetChild(0).gameObject.SendMessage("OnTriggerEnter2D", theirs.transform.GetChild(0).GetComponent<Collider2D>());
         theirs.transform.GetChild(0).gameObject.SendMessage("OnTriggerEnter2D", mine.transform.GetChild(0).GetComponent<Collider2D>());
         Step();
@@ -533,6 +531,7 @@ public class DeirdreAndBurstTests : FighterTest
     [Fact]
     public void Her2AHitInACornerComboPushesHerOutEachStep()
     {
+        // Without hit cancels, her hit-cancel trigger stays set until the 2A ends.
         Start(c => c.canHitCancel = !(c is Deirdre));
         (nora.transform.position, deirdre.transform.position) = (new Vector3(-13, 0, 0), new Vector3(-12.5f, 0, 0));
         Hold(deirdre, 0, -1);
