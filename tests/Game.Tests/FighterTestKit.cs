@@ -8,9 +8,10 @@
 //   FighterTestKit.Touch(hb, bm.P2);     // OnTriggerEnter2D with P2's hurtbox, as physics would
 //
 // Before the fighters spawn it gives each prefab a tagged hurtbox collider (child 7), the inspector
-// flags for air jump, air dash, hit cancels, items and super, and blank prefabs for the effects, projectiles and
-// burst they spawn, named as below (clones are named "<name>(Clone)"). Effects last 10 frames, the
-// item effect 30; the fireball waits 2 frames, then flies 5 s; the beam lasts 60 frames.
+// flags for air jump, air dash, hit cancels, items and super, and blank prefabs for the effects,
+// projectiles and burst they spawn, named as below (clones are named "<name>(Clone)"). Effects
+// last 10 frames, the item effect 30, the burst 27; the fireball waits 2 frames, then flies 5 s;
+// the beam lasts 60 frames.
 using System;
 using UnityEngine;
 using static BattleScene;
