@@ -1572,7 +1572,7 @@ public class _Character : MonoBehaviour
                 canUseJB = true;
                 break;
 
-            case "6A":
+            case "AntiAir":
                 canUse5C = canUse2C = canUseOverhead = canUseLauncher = true;
                 break;
             case "5B":
@@ -2027,7 +2027,7 @@ public class _Character : MonoBehaviour
                         UpdateGravityScale();
                     }
                 }
-                else if (DefendCheck(attackType))
+                else if (DefendCheck(attackType, direction))
                 {
                     impulseSource.GenerateImpulseWithForce(1f);
                     //HIT:
@@ -2087,7 +2087,7 @@ public class _Character : MonoBehaviour
     }
 
     /// <summary> Returns true if the attack hits and false if it is blocked </summary>
-    public virtual bool DefendCheck(AttackType attackType)
+    public virtual bool DefendCheck(AttackType attackType, int direction)
     {
         // Block only when the attack is blockable, the input is held away from the attacker
         // (direction == xAxis), the height matches and the character is not already in hit stun.
@@ -2206,7 +2206,7 @@ public class _Character : MonoBehaviour
             KnockdownBegin(newKnockdownLevel);
         }
 
-        if (knockdownLevel == 0)
+        if (newKnockdownLevel == 0)
         {
             isInKnockdown = false;
             knockdownAirCheck = false;
@@ -2302,6 +2302,7 @@ public class _Character : MonoBehaviour
         {
             currentFrameData = 1;
             isGrabbing = false;
+            grabConnectedTimeLeft = 0;
             FrameCheck();
         }
         else
