@@ -128,12 +128,15 @@ namespace UnityEngine
 
         static void RunDestroys()
         {
-            foreach (var obj in destroyQueue.ToList())
+            while (destroyQueue.Count > 0)
             {
+                var obj = destroyQueue[0];
+                destroyQueue.RemoveAt(0);
                 if (obj.destroyed) continue;
                 if (obj is GameObject go)
                 {
-                    if (go.activeInHierarchy) go.ForEachBehaviour(b => Send(b, "OnDisable"));
+                    // A shown renderer stops being seen when its object goes, so its scripts hear OnBecameInvisible.
+                    if (go.activeInHierarchy) go.ForEachBehaviour(b => { Send(b, "OnDisable"); if (b.GetComponent<Renderer>() != null) Send(b, "OnBecameInvisible"); });
                     if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                     roots.Remove(go);
                     foreach (var g in new[] { go }.Concat(Descendants(go))) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
@@ -144,7 +147,6 @@ namespace UnityEngine
                     c.gameObject.components.Remove(c);
                 }
             }
-            destroyQueue.Clear();
         }
 
         static IEnumerable<GameObject> Descendants(GameObject go) =>

@@ -71,7 +71,7 @@ public static class FighterTestKit
     {
         return Effect<T>(name, p =>
         {
-            p.gameObject.AddComponent<Animator>(); p.gameObject.AddComponent<Rigidbody2D>();
+            p.gameObject.AddComponent<Animator>(); p.gameObject.AddComponent<Rigidbody2D>(); p.gameObject.AddComponent<SpriteRenderer>();
             p.HP = 1;
             for (int i = 0; i < hitboxes; i++)
             {

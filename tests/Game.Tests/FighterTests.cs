@@ -475,7 +475,7 @@ public class ProjectileTests : FighterTest
         Assert.True(deirdre.isInHitStun);
         Assert.Equal(900, deirdre.currentHP);
         Step();
-        Assert.Null(GameObject.Find("Fireball(Clone)"));
+        Assert.True(GameObject.Find("Fireball(Clone)") == null && !nora.fireballOnScreen);
         Assert.Empty(errors);
     }
 
