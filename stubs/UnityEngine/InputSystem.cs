@@ -201,14 +201,17 @@ namespace UnityEngine.InputSystem
         [Flags]
         public enum HumanReadableStringOptions { None = 0, OmitDevice = 2, UseShortNames = 4 }
 
-        /// <summary>"&lt;Keyboard&gt;/upArrow" gives "Up Arrow [Keyboard]", or "Up Arrow" without the device.</summary>
+        /// <summary>"&lt;Keyboard&gt;/upArrow" gives "Up Arrow [Keyboard]", or "Up Arrow" without the device.
+        /// Short names, which ButtonConfigManager.ButtonsUpdate matches, leave the device out and give "," for the comma.</summary>
         public static string ToHumanReadableString(string path, HumanReadableStringOptions options = HumanReadableStringOptions.None, InputControl control = null)
         {
             if (string.IsNullOrEmpty(path)) return "";
             string[] parts = path.Split('/');
             string device = parts[0].Trim('<', '>');
+            bool shortNames = (options & HumanReadableStringOptions.UseShortNames) != 0;
+            if (shortNames && path == "<Keyboard>/comma") return ",";
             string controlName = string.Join("/", parts.Skip(1).Select(Words));
-            return (options & HumanReadableStringOptions.OmitDevice) != 0 || device == "" ? controlName : controlName + " [" + device + "]";
+            return shortNames || (options & HumanReadableStringOptions.OmitDevice) != 0 || device == "" ? controlName : controlName + " [" + device + "]";
         }
 
         static string Words(string name)

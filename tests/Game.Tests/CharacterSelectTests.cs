@@ -150,6 +150,7 @@ public class CharacterSelectTests : EngineTest
         PlayerLoop.RunFrame();
         Assert.True(bcm.leftSideGO.activeSelf && scene.p1.isInButtonConfig);
         Assert.Same(bcm.keyboardSprites['J' - 64], bcm.leftSideButtons[6].sprite);
+        Assert.Same(bcm.keyboardArrowkeysSprites[0], bcm.rightSideButtons[0].sprite);   // P2's up arrow, by its short name.
 
         for (int i = 0; i < 3; i++) scene.p1.OnNavigate(Stick(0, 1));   // Back wraps up to Reset, then B, then A.
         scene.p1.OnSubmit();
