@@ -23,11 +23,10 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour { }
 
-    /// <summary>A collider box (a host part): size and offset about the object's position, scaled by its localScale.</summary>
+    /// <summary>A collider box (a host part): its size about the object's position, scaled by its localScale.</summary>
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(1, 1);
-        public Vector2 offset { get; set; }
     }
 
     public struct RaycastHit2D
@@ -45,9 +44,8 @@ namespace UnityEngine
                 foreach (var box in g.components.OfType<BoxCollider2D>().Where(b => b.enabled))
                 {
                     Vector3 p = g.transform.position, s = g.transform.localScale;
-                    float cx = p.x + box.offset.x * s.x, cy = p.y + box.offset.y * s.y;
                     float hx = Math.Abs(box.size.x * s.x) / 2, hy = Math.Abs(box.size.y * s.y) / 2;
-                    if (SegmentHitsBox(start, end, cx - hx, cy - hy, cx + hx, cy + hy)) return new RaycastHit2D { collider = box };
+                    if (SegmentHitsBox(start, end, p.x - hx, p.y - hy, p.x + hx, p.y + hy)) return new RaycastHit2D { collider = box };
                 }
             return default;
         }
