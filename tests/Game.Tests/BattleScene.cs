@@ -30,8 +30,6 @@ public static class BattleScene
         if (gm.currentRoundNum == 0) gm.currentRoundNum = 1;
         if (gm.roundsToWin == 0) gm.roundsToWin = 2;
         if (gm.roundTimerMax == 0) gm.roundTimerMax = 99;
-        gm.p1RoundWins ??= new List<string>();
-        gm.p2RoundWins ??= new List<string>();
 
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         var bm = cam.AddComponent<BattleManager>();
@@ -93,12 +91,10 @@ public static class BattleScene
         bm.readyGraphicFrames = bm.roundGraphicFrames = bm.fightGraphicFrames = 1;
         bm.pauseScreenFadeTimeMax = bm.pauseScreenBookmarkTimeMax = 10;
         bm.gameEndGraphicTimeMax = 60; bm.postGameEndGraphicFramesMax = 30;
-        bm.itemSelectTimerOn = true; bm.itemSelectTimerMax = 10; bm.winType = "";
+        bm.itemSelectTimerOn = true; bm.itemSelectTimerMax = 10;
         bm.itemSelectNames = new List<string>(Items);
         bm.itemSelectCardImages = Items.ConvertAll(_ => new Sprite());
         bm.itemSelectCardEmpty = new Sprite();
-        bm.itemSelectP1Items = new List<string>(); bm.itemSelectP2Items = new List<string>();
-        bm.itemSelectP1Options = new List<int>(); bm.itemSelectP2Options = new List<int>();
         FighterPrefab.SetOn(bm);
         return bm;
     }
