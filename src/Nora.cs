@@ -799,7 +799,7 @@ public class Nora : _Character
         SetAttackProperties(total2AFrames, "2A", false, true);
         if (currentCombo > 0 && CornerCheck(2f))
         {
-            _rigidbody.velocity = new Vector2(-3f * direction, 0f);
+            _rigidbody.velocity = new Vector2(-3f * _transform.localScale.x, 0f);
         }
         ToggleAttackUsability(false, false); 
     }

@@ -1726,7 +1726,7 @@ public class _Character : MonoBehaviour
         if (currentCombo > 0 && CornerCheck(2))
         {//Avoid crouching jabs from being able to corner link well
             // Pushes the jabbing player back out of the corner when a combo is already running.
-            _rigidbody.velocity = new Vector2(-3 * direction, 0);
+            _rigidbody.velocity = new Vector2(-3 * _transform.localScale.x, 0);
         }
         ToggleAttackUsability(false, false);
     }
@@ -2059,13 +2059,13 @@ public class _Character : MonoBehaviour
                     impulseSource.GenerateImpulseWithForce(.5f);
                     if (isGrounded)
                     {
-                        Blocked(chipDamage, hKnockbackBlocked, vKnockbackBlocked, blockStun, isSuper);
+                        Blocked(chipDamage, hKnockbackBlocked * direction, vKnockbackBlocked, blockStun, isSuper);
                     }
                     else
                     { //Character blocks while airborne
                         // Air blocks reuse the air hit knockback minus one on each axis rather
                         // than the blocked knockback.
-                        Blocked(chipDamage, hKnockbackAir - 1, vKnockbackAir - 1, blockStun, isSuper);
+                        Blocked(chipDamage, (hKnockbackAir - 1) * direction, vKnockbackAir - 1, blockStun, isSuper);
                     }
 
                     otherPlayer.AttackConnected(canHitCancel, canJumpCancel, false, blockSoundEffect, damage);

@@ -211,13 +211,15 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
+        internal Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
+
         public Vector3 position
         {
-            get => parent == null ? localPosition : parent.position + Vector3.Scale(parent.localScale, localPosition);
+            get => parent == null ? localPosition : parent.position + Vector3.Scale(parent.lossyScale, localPosition);
             set
             {
                 if (parent == null) { localPosition = value; return; }
-                Vector3 d = value - parent.position, s = parent.localScale;
+                Vector3 d = value - parent.position, s = parent.lossyScale;
                 localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
             }
         }

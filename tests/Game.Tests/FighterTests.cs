@@ -288,28 +288,29 @@ public class NoraTests : FighterTest
 
 public class BlockingTests : FighterTest
 {
-    static void Attack(Hitbox h, AttackType type) => (h.attackType, h.damage, h.chipDamage, h.hKnockbackBlocked) = (type, 100, 10, 2);
+    static void Attack(Hitbox h, AttackType type) => (h.attackType, h.damage, h.chipDamage, h.hKnockbackBlocked, h.hKnockbackAir, h.vKnockbackAir) = (type, 100, 10, 2, 3, 1);
 
     [Fact]
-    public void HoldingAwayAtTheRightHeightBlocksFromEitherSide()
+    public void HoldingAwayAtTheRightHeightBlocksFromEitherSideAndIsPushedAway()
     {
         Start();
         foreach (var (attacker, defender) in new (_Character, _Character)[] { (nora, deirdre), (deirdre, nora) })
         {
             int away = (int)attacker.transform.localScale.x, hp = defender.currentHP, st = defender.currentST, meter = attacker.currentSuper;
-            foreach (var (type, y) in new[] { (AttackType.Mid, 0), (AttackType.Low, -1), (AttackType.High, 0) })
+            foreach (var (type, y) in new[] { (AttackType.Mid, 0), (AttackType.Low, -1), (AttackType.High, 0), (AttackType.Mid, 3) })
             {
-                Hold(defender, away, y);
+                Hold(defender, away, y < 0 ? y : 0);
                 Step(4);
+                if (y > 0) { Air(defender, y); Step(); }
                 Hit<Hitbox>(attacker, defender, h => Attack(h, type));
                 Assert.True(defender.isInBlockStun && !defender.isControllable && !defender.isInHitStun, type + " from " + attacker.name);
                 Assert.Equal((11, y < 0), (defender.blockStunLeft, defender.isCrouching));
-                Assert.Equal((2f, 0f), (System.Math.Abs(defender._rigidbody.velocity.x), defender._rigidbody.velocity.y));
+                Assert.Equal(new Vector2(2 * away, 0), defender._rigidbody.velocity);
                 Assert.Equal(defender.transform.localScale.x, GameObject.Find("BlockEffect(Clone)").transform.localScale.x);
                 Step(12);
                 Assert.True(defender.isControllable);
             }
-            Assert.Equal((hp - 30, st - 15, meter + 15), (defender.currentHP, defender.currentST, attacker.currentSuper));
+            Assert.Equal((hp - 40, st - 20, meter + 20), (defender.currentHP, defender.currentST, attacker.currentSuper));
             Assert.Equal(0, attacker.currentCombo);
             Hold(defender, 0);
         }
@@ -396,31 +397,36 @@ public class ParryAndGrabTests : FighterTest
     }
 
     [Fact]
-    public void TwoButtonsGrabAndTheHeldDirectionPicksTheThrow()
+    public void TwoButtonsGrabAndTheHeldDirectionPicksTheThrowOnEitherSide()
     {
         Start();
-        var forward = nora.transform.GetChild(4).GetChild(0).GetChild(0);
-        var back = nora.transform.GetChild(4).GetChild(1).GetChild(0);
-        (forward.localPosition, back.localPosition) = (new Vector3(1.5f, 0, 0), new Vector3(-1.5f, 0, 0));
-        Hold(deirdre, 1, -1);
-        foreach (var (x, throwName, position) in new[] { (1, "ForwardThrow", forward), (-1, "BackwardThrow", back) })
+        foreach (var (grabber, grabbed) in new (_Character, _Character)[] { (nora, deirdre), (deirdre, nora) })
         {
-            Press(nora, "AB");
-            Step();
-            Assert.Equal("Grab", nora.currentAttackName);
-            Hit<Hitbox>(nora, deirdre, h => h.attackType = AttackType.Grab);
-            Assert.True(deirdre.isBeingGrabbed && !deirdre.isControllable && nora.grabConnected);
-            Hold(nora, x);
-            Step(5);
-            Assert.Equal(throwName, nora.currentAttackName);
-            Step();
-            Assert.Equal(position.position, deirdre.transform.position);
-            Hit<HitboxThrow>(nora, deirdre, h => (h.damage, h.isFinalHit, h.attackType) = (100, true, AttackType.Unblockable));
-            Assert.True(!deirdre.isBeingGrabbed && deirdre.isInHitStun);
-            Hold(nora, 0);
-            Step(60);
+            int facing = (int)grabber.transform.localScale.x, hp = grabbed.currentHP;
+            grabber.transform.GetChild(4).GetChild(0).GetChild(0).localPosition = new Vector3(1.5f, 0, 0);
+            grabber.transform.GetChild(4).GetChild(1).GetChild(0).localPosition = new Vector3(-1.5f, 0, 0);
+            Hold(grabbed, facing, -1);
+            foreach (var (x, throwName) in new[] { (-1, "BackwardThrow"), (1, "ForwardThrow") })
+            {
+                Press(grabber, "AB");
+                Step();
+                Assert.Equal("Grab", grabber.currentAttackName);
+                Hit<Hitbox>(grabber, grabbed, h => h.attackType = AttackType.Grab);
+                Assert.True(grabbed.isBeingGrabbed && !grabbed.isControllable && grabber.grabConnected);
+                Hold(grabber, x * facing);
+                Step(5);
+                Assert.Equal(throwName, grabber.currentAttackName);
+                Step();
+                Assert.Equal(grabber.transform.position.x + 1.5f * x * facing, grabbed.transform.position.x, 4);
+                Hit<HitboxThrow>(grabber, grabbed, h => (h.damage, h.isFinalHit, h.attackType) = (100, true, AttackType.Unblockable));
+                Assert.True(!grabbed.isBeingGrabbed && grabbed.isInHitStun);
+                Hold(grabber, 0);
+                Step(60);
+            }
+            Assert.Equal(hp - 200, grabbed.currentHP);
+            Hold(grabbed, 0);
+            Step(4);
         }
-        Assert.Equal(800, deirdre.currentHP);
         Assert.Empty(errors);
     }
 
@@ -545,6 +551,27 @@ public class DeirdreAndBurstTests : FighterTest
         Assert.Equal(-12.25f, deirdre.transform.position.x);
         Step(3);
         Assert.Equal(-11.5f, deirdre.transform.position.x);
+    }
+
+    [Fact]
+    public void A2StartedInAComboInTheLeftCornerPushesEitherFighterOut()
+    {
+        Start();
+        foreach (var (jabber, other) in new (_Character, _Character)[] { (deirdre, nora), (nora, deirdre) })
+        {
+            (other.transform.position, jabber.transform.position) = (new Vector3(-13, 0, 0), new Vector3(-12.5f, 3, 0));
+            Step(2);
+            Air(jabber, 0); // landing turns her to face the other
+            Hold(jabber, 0, -1);
+            Step(8);
+            Hit<Hitbox>(jabber, other);
+            Step(8);
+            Press(jabber, "A");
+            Step();
+            Assert.Equal(("2A", -1f, 3f), (jabber.currentAttackName, jabber.transform.localScale.x, jabber._rigidbody.velocity.x));
+            Hold(jabber, 0);
+            Step(60);
+        }
     }
 
     [Fact]
