@@ -285,6 +285,7 @@ public class Controller : MonoBehaviour
     private InputAction InputRemapDuplicateCheck(InputAction action, int compositeBindingIndex, List<InputAction> inputList, bool isOtherPlayer = false)
     {
         InputAction reportAction = action;
+        inputRemapDuplicateCheckBindingIndex = compositeBindingIndex;
 
         /* Checks if the directional inputs (besides movement) are assigned to the same key as movement as their effective path.
         If true, and their inputs are not tied to movement, assigns the action to the duplicateActions. */
@@ -369,9 +370,8 @@ public class Controller : MonoBehaviour
                 currentRemapDuplicate = InputRemapDuplicateCheck(action, compositeBindingIndex, P2Inputs, true);
 
                 // When the other player is not on keyboard, the other set's matching binding is
-                // overwritten straight away with no prompt. If no clash was found, this re-applies
-                // the old key to the action just rebound.
-                if (gm.p2ControllerType != 0)
+                // overwritten straight away with no prompt.
+                if (gm.p2ControllerType != 0 && currentRemapDuplicate != action)
                 {
                     currentRemapDuplicate.ApplyBindingOverride(inputRemapDuplicateCheckBindingIndex, currentRemapString);
                 }
@@ -411,7 +411,7 @@ public class Controller : MonoBehaviour
             {
                 currentRemapDuplicate = InputRemapDuplicateCheck(action, compositeBindingIndex, P1Inputs, true);
 
-                if (gm.p2ControllerType != 0)
+                if (gm.p1ControllerType != 0 && currentRemapDuplicate != action)
                 {
                     currentRemapDuplicate.ApplyBindingOverride(inputRemapDuplicateCheckBindingIndex, currentRemapString);
                 }
@@ -421,7 +421,7 @@ public class Controller : MonoBehaviour
                     {
                         print("Duplicate: " + currentRemapDuplicate.name + " (" + inputRemapDuplicateCheckBindingIndex + ")");
 
-                        bcm.ButtonConfigDuplicateStart(playerNum, action, currentRemapDuplicate, compositeBindingIndex, inputRemapDuplicateCheckBindingIndex);
+                        bcm.ButtonConfigDuplicateStart(playerNum, currentRemapDuplicate, action, inputRemapDuplicateCheckBindingIndex, compositeBindingIndex);
 
                         return;
                     }

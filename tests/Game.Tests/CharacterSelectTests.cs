@@ -47,6 +47,16 @@ public class CharacterSelectTests : EngineTest
 
     static InputValue Stick(float x, float y) => new InputValue(new Vector2(x, y));
 
+    /// <summary>The player opens their config panel, its fade-in plays, and they pick Attack A (up past Back, Reset and B).</summary>
+    void RemapAttackA(Controller player, Animator panel)
+    {
+        player.OnStart();
+        panel.Play("Button Config");
+        PlayerLoop.RunFrame();
+        for (int i = 0; i < 3; i++) player.OnNavigate(Stick(0, 1));
+        player.OnSubmit();
+    }
+
     [Fact]
     public void VersusBothPickFighterAndColourReadyThenConfirmAStageAndVersusLoads()
     {
@@ -229,11 +239,7 @@ public class CharacterSelectTests : EngineTest
     public void RemapClashesSwapWithinAPlayerAndAskBeforeTakingTheOtherPlayersKey()
     {
         Arrive(); Begin(); JoinBoth();
-        scene.p1.OnStart();
-        scene.bcm.leftSideParentAnimator.Play("Button Config");
-        PlayerLoop.RunFrame();
-        for (int i = 0; i < 3; i++) scene.p1.OnNavigate(Stick(0, 1));
-        scene.p1.OnSubmit();
+        RemapAttackA(scene.p1, scene.bcm.leftSideParentAnimator);
         InputSystem.Press(new ButtonControl("<Keyboard>/k"));       // P1's own Attack B takes the old key.
         Assert.Equal(("<Keyboard>/k", "<Keyboard>/j"), (scene.p1.attackA.bindings[0].effectivePath, scene.p1.attackB.bindings[0].effectivePath));
 
@@ -243,11 +249,17 @@ public class CharacterSelectTests : EngineTest
         scene.p1.OnNavigate(Stick(0, 1));
         scene.p1.OnSubmit();
         Assert.Equal(("<Keyboard>/numpad1", "<Keyboard>/k"), (scene.p1.attackA.bindings[0].effectivePath, scene.p2.attackA.bindings[0].effectivePath));
+
+        RemapAttackA(scene.p2, scene.bcm.rightSideParentAnimator);
+        InputSystem.Press(new ButtonControl("<Keyboard>/i"));       // P1's Parry: No gives P2's Attack A its key back.
+        Assert.Equal("Already taken by other player's Parry. Switch it?", scene.bcm.rightSideMessageTexts[0].text);
+        scene.p2.OnSubmit();
+        Assert.Equal(("<Keyboard>/k", "<Keyboard>/i"), (scene.p2.attackA.bindings[0].effectivePath, scene.p1.parry.bindings[0].effectivePath));
         Assert.Empty(errors);
     }
 
     [Fact]
-    public void AGamepadPlayerGetsTheGamepadSchemeAndItsPromptsShowGamepadButtons()
+    public void AGamepadPlayerGetsTheGamepadSchemeAndPromptsAndTheKeyboardPlayerTakesItsKeysUnasked()
     {
         InputSystem.AddDevice(new Gamepad("Gamepad"));
         Arrive();
@@ -261,6 +273,14 @@ public class CharacterSelectTests : EngineTest
         int[] icons = { 0, 1, 17, 16 };       // Button South, Button East, Start, Select.
         for (int i = 0; i < icons.Length; i++)
             Assert.Same(csm.configMessageGamepadIcons[icons[i]], prompts.GetChild(i).GetChild(1).GetComponent<Image>().sprite);
+
+        JoinBoth();
+        RemapAttackA(scene.p2, scene.bcm.rightSideParentAnimator);
+        InputSystem.Press(new ButtonControl("<Keyboard>/x"));       // A free key stands.
+        scene.p2.OnSubmit();
+        InputSystem.Press(new ButtonControl("<Keyboard>/j"));       // Keyboard 1's Attack A, left by P1, takes P2's old key.
+        Assert.False(scene.bcm.rightSideDuplicateOptionGO.activeSelf);
+        Assert.Equal(("<Keyboard>/j", "<Keyboard>/x"), (scene.p2.attackA.bindings[0].effectivePath, scene.p1.attackA.bindings[0].effectivePath));
         Assert.Empty(errors);
     }
 }

@@ -267,6 +267,31 @@ public class ButtonConfigMMTests : EngineTest
         Press("<Keyboard>/t");
         Assert.Equal(("<Keyboard>/t", "<Keyboard>/t"), (p1.movement.bindings[1].effectivePath, p1.jump.bindings[0].effectivePath));
         Assert.False(s.bcm.p1ChangeOn);
+
+        Rows(p1, 1);
+        p1.OnSubmit();
+        Press("<Keyboard>/a");                  // Left's key: down and left swap inside Movement.
+        Assert.Equal(("<Keyboard>/a", "<Keyboard>/s"), (p1.movement.bindings[2].effectivePath, p1.movement.bindings[3].effectivePath));
+        Rows(p1, 5);
+        p1.OnSubmit();
+        Press("<Keyboard>/x");                  // A free key: the swap's index is not read again.
+        Assert.Equal("<Keyboard>/x", p1.attackA.bindings[0].effectivePath);
+        Assert.False(s.bcm.p1ChangeOn);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void WithPlayer2LeftOnAGamepadARemapStandsAndOnlyAClashingKeyMoves()
+    {
+        var s = RemappingAttackA();
+        var (p1, p2) = (s.players[0], s.players[1]);
+        s.gm.UpdatePlayerInputs(2, null, 1, true);  // As a versus with player 2 on a gamepad leaves it.
+        Press("<Keyboard>/z");
+        Assert.Equal(("<Keyboard>/z", "<Keyboard>/numpad1"), (p1.attackA.bindings[0].effectivePath, p2.attackA.bindings[0].effectivePath));
+        p1.OnSubmit();
+        Press("<Keyboard>/numpad1");
+        Assert.False(s.bcm.leftSideDuplicateOptionGO.activeSelf);
+        Assert.Equal(("<Keyboard>/numpad1", "<Keyboard>/z"), (p1.attackA.bindings[0].effectivePath, p2.attackA.bindings[0].effectivePath));
         Assert.Empty(errors);
     }
 
