@@ -111,7 +111,7 @@ public class ResultsManager : MonoBehaviour
         optionsOpen = false;
         
         // One animator per child of the options object. Their order defines the indices used in
-        // ControllerSubmit: 0 rematch, 1 character select or main menu, 2 main menu.
+        // ControllerSubmit: 0 rematch, 1 character select, 2 main menu.
         optionAnimators = new Animator[options.transform.childCount];
         for (int i = 0; i < options.transform.childCount; i++)
         {
@@ -363,8 +363,7 @@ public class ResultsManager : MonoBehaviour
 				}
 				case 1:
 				{
-                    // The second option sends P1 to the main menu and P2 to character select.
-                    BlackoutBegin(playerNum == 1 ? "MainMenu" : "CharacterSelect");
+                    BlackoutBegin("CharacterSelect");
                     break;
 				}
 				case 2:

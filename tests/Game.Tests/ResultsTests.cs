@@ -86,7 +86,7 @@ public class ResultsTests : EngineTest
 
     [Theory]
     [InlineData(2, -1, 1, 3)]
-    [InlineData(1, -1, 1, 2)]
+    [InlineData(1, -1, 1, 3)]
     [InlineData(2, 1, 2, 2)]
     public void OtherOptionsTurnThePageToTheirScene(int playerNum, int y, int option, int scene)
     {
