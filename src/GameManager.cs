@@ -157,6 +157,8 @@ public class GameManager : MonoBehaviour
                 _audioSource.outputAudioMixerGroup.audioMixer.SetFloat("SoundEffectsVolume", -80 + 0.8f * soundEffectVolume);
                 break;
             case "Voices":
+                _audioSource.volume = voiceVolume / 100f;
+                _audioSource.outputAudioMixerGroup.audioMixer.SetFloat("VoicesVolume", -80 + 0.8f * voiceVolume);
                 break;
         }
     }

@@ -37,10 +37,11 @@ public class AudioMenuTests : EngineTest
     [Fact]
     public void SetupAppliesGmVolumesToTheSourcesAndTheMixer()
     {
-        Assert.Equal(new[] { 0.7f, 0.4f, 0.1f }, new[] { Source(0).volume, Source(1).volume, Source(2).volume });
+        Assert.Equal(new[] { 0.7f, 0.4f, 0.1f, 0f }, new[] { Source(0).volume, Source(1).volume, Source(2).volume, Source(3).volume });
         Assert.Equal(-24f, Mixer(Source(0), "MasterVolume"), 4);
         Assert.Equal(-48f, Mixer(Source(1), "MusicVolume"), 4);
         Assert.Equal(-72f, Mixer(Source(2), "SoundEffectsVolume"), 4);
+        Assert.Equal(-80f, Mixer(Source(3), "VoicesVolume"), 4);
     }
 
     [Fact]

@@ -221,6 +221,16 @@ public class MainMenuTests : EngineTest
         music.outputAudioMixerGroup.audioMixer.GetFloat("MusicVolume", out dB);
         Assert.Equal(-80f, dB, 4);
         Assert.False(mmm.settingsScreen1VolumeFillMusic[0].activeSelf);
+
+        p1.OnSubmit();
+        Navigate(p1, 0, -1);
+        Navigate(p1, 0, -1);
+        p1.OnSubmit();
+        Navigate(p1, -1, 0);
+        var voices = mmm.audioMenu.transform.GetChild(3).GetComponent<AudioSource>();
+        Assert.Equal(0.9f, voices.volume, 4);
+        voices.outputAudioMixerGroup.audioMixer.GetFloat("VoicesVolume", out dB);
+        Assert.Equal(-8f, dB, 4);
         Assert.Empty(errors);
     }
 
