@@ -715,6 +715,7 @@ public class MainMenuManager : MonoBehaviour
             gm.musicVolume = 100;
             gm.soundEffectVolume = 100;
             gm.voiceVolume = 100;
+            audioMenu.VolumeUpdate();
         }
 
         if (gameSettings)

@@ -274,10 +274,13 @@ public class MainMenuTests : EngineTest
     [Fact]
     public void DefaultsPutTheDefaultValuesBack()
     {
+        // Saved: 5 rounds, a 45 timer, master 30, voices 0, no items.
+        System.IO.File.WriteAllLines(assets + "/GameSettings.txt", new[] { "", "", "", "5", "", "45", "", "30", "", "100", "", "100", "", "0", "", "0" });
         var mmm = MainMenuScene.Build(gm, Actions());
         MainMenuScene.PageShown(mmm);
         var p1 = MainMenuScene.Player(mmm, 1);
-        gm.masterVolume = 30; gm.voiceVolume = 0; gm.roundsToWin = 5; gm.roundTimerMax = 45; gm.canItemSelect = false;
+        var (master, voices) = (mmm.audioMenu.transform.GetChild(0).GetComponent<AudioSource>(), mmm.audioMenu.transform.GetChild(3).GetComponent<AudioSource>());
+        Assert.Equal((0.3f, 0f), (master.volume, voices.volume));
         OpenSettings(mmm, p1, 0);
         Assert.Equal((4, 1), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
 
@@ -286,6 +289,9 @@ public class MainMenuTests : EngineTest
         Assert.Equal(4, mmm.settingsButtonIndex);
         p1.OnSubmit();
         Assert.Equal((100, 100), (gm.masterVolume, gm.voiceVolume));
+        Assert.Equal((1f, 1f), (master.volume, voices.volume));
+        master.outputAudioMixerGroup.audioMixer.GetFloat("VoicesVolume", out float dB);
+        Assert.Equal(0f, dB, 4);
         Assert.Equal((2, 99, true), (gm.roundsToWin, gm.roundTimerMax, gm.canItemSelect));
         Assert.Equal((1, 4), (mmm.settingsRoundCountIndex, mmm.settingsRoundTimerIndex));
         Assert.Empty(errors);
