@@ -670,31 +670,31 @@ public class CharacterSelectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A joined player starts on button 0 in phase 0 (roster). An unjoined player is at -1 for
-    /// both. Phase 1 is colour select and phase 2 is ready.
+    /// A player who joins starts on button 0 in phase 0 (roster); one already joined keeps their
+    /// place. An unjoined player is at -1 for both. Phase 1 is colour select and phase 2 is ready.
     /// </summary>
     void LayoutUpdate()
     {
         UIAnimator.SetBool("P1Active", p1Active);
         UIAnimator.SetBool("P2Active", p2Active);
         
-        if(p1Active)
+        if(p1Active && p1Phase == -1)
         {
             p1CurrentButton = 0;
             p1Phase = 0;
         }
-        else
+        else if (!p1Active)
         {
             p1CurrentButton = -1;
             p1Phase = -1;
         }
         
-        if (p2Active)
+        if (p2Active && p2Phase == -1)
         {
             p2CurrentButton = 0;
             p2Phase = 0;
         }
-        else
+        else if (!p2Active)
         {
             p2CurrentButton = -1;
             p2Phase = -1;

@@ -50,9 +50,12 @@ public class CharacterSelectTests : EngineTest
     [Fact]
     public void VersusBothPickFighterAndColourReadyThenConfirmAStageAndVersusLoads()
     {
-        Arrive(); Begin(); JoinBoth();
+        Arrive(); Begin();
+        scene.p1.OnSubmit();
+        Turn("pageflip");
         scene.p1.OnNavigate(Stick(1, 0));
         scene.p1.OnSubmit();
+        scene.p2.OnSubmit();                  // P2 joins while P1 picks Deirdre's colour.
         scene.p1.OnSubmit();
         Assert.Equal((2, 1), (csm.p1Phase, csm.p1Color));
 
@@ -80,17 +83,13 @@ public class CharacterSelectTests : EngineTest
     [Fact]
     public void TrainingPlayerOnePicksForBothAndBattleLoadsDirectly()
     {
-        Arrive(training: true);
-        csm.p2Active = true;                  // P2's controller is off in training, so P2 waits on the roster.
-        Begin();
+        Arrive(training: true); Begin();
         scene.p1.OnSubmit();
         Turn("pageflip");
-        scene.p2.OnSubmit();
-        Assert.Equal(0, csm.p2Phase);
-
         scene.p1.OnSubmit();
         scene.p1.OnSubmit();
-        Assert.Equal(2, csm.p1Phase);
+        scene.p1.OnSubmit();                  // Once ready, P1's confirm joins P2 and P1 stays ready.
+        Assert.Equal((2, 0, 0), (csm.p1Phase, csm.p2Phase, csm.p2CurrentButton));
         scene.p1.OnNavigate(Stick(1, 0));     // Now P1 moves P2's cursor and picks for P2.
         scene.p1.OnSubmit();
         scene.p1.OnSubmit();
