@@ -2485,6 +2485,7 @@ public class BattleManager : MonoBehaviour
             {
                 // A double KO records a round with no winner (player 0 and an empty type).
                 doubleKOGraphic.SetActive(false);
+                isInDoubleKO = false;
                 Blackout();
                 gm.RoundEnd(0, P1.currentSuper, P2.currentSuper, "");
             }

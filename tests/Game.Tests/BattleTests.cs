@@ -152,9 +152,9 @@ public class RoundTests : BattleTest
     }
 
     [Fact]
-    public void DoubleKORecordsARoundWithNoWinner()
+    public void DoubleKORecordsARoundWithNoWinnerAndTheNextRoundStillEndsOnTime()
     {
-        Fight(g => g.canItemSelect = false);
+        Fight(g => (g.canItemSelect, g.roundTimerMax) = (false, 30));
         Hit(bm.P1, 2000);
         Hit(bm.P2, 2000);
         Assert.True(PlayerLoop.RunUntil(() => bm.doubleKOGraphic.activeSelf, 30));
@@ -162,6 +162,9 @@ public class RoundTests : BattleTest
         Assert.Empty(gm.p1RoundWins);
         Assert.Empty(gm.p2RoundWins);
         Assert.True(bm.isInBlackout);
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        Assert.True(PlayerLoop.RunUntil(() => gm.currentRoundNum == 3, 2400));
+        Assert.Empty(errors);
     }
 
     [Theory]
