@@ -542,10 +542,18 @@ public class MainMenuManager : MonoBehaviour
         {
             if (vsControllerCheckP1Index != 0)
             {
+                vsControllerCheckP1Options[0].SetActive(true);
+                vsControllerCheckP1Options[vsControllerCheckP1Index].SetActive(false);
+                vsControllerCheckList[vsControllerCheckP1Index - 1].transform.GetChild(0).gameObject.SetActive(false);
+                vsControllerCheckList[vsControllerCheckP1Index - 1].transform.GetChild(1).gameObject.SetActive(true);
                 vsControllerCheckP1Index = 0;
             }
             if (vsControllerCheckP2Index != 0)
             {
+                vsControllerCheckP2Options[0].SetActive(true);
+                vsControllerCheckP2Options[vsControllerCheckP2Index].SetActive(false);
+                vsControllerCheckList[vsControllerCheckP2Index - 1].transform.GetChild(0).gameObject.SetActive(false);
+                vsControllerCheckList[vsControllerCheckP2Index - 1].transform.GetChild(1).gameObject.SetActive(true);
                 vsControllerCheckP2Index = 0;
             }
         }

@@ -105,6 +105,12 @@ public class MainMenuTests : EngineTest
         MainMenuScene.PageTurned(mmm);
         Assert.True(mmm.main.activeSelf);
         Assert.Equal(0, mmm.vsControllerCheckP1Index);
+
+        // Reopened, the check shows no claim either.
+        p1.OnSubmit();
+        MainMenuScene.PageTurned(mmm);
+        Assert.True(mmm.vsControllerCheckP1Options[0].activeSelf);
+        Assert.False(mmm.vsControllerCheckList[0].transform.GetChild(0).gameObject.activeSelf);
         Assert.Empty(errors);
     }
 
