@@ -97,7 +97,7 @@ public class TitleScreenManager : MonoBehaviour
 		titleAnimationAnimator.SetBool("isInTitleAnimation", true);
 		titleAnimationTimeLeft = titleAnimationTimeMax;
 
-		buttonPressPrompt = canvasTransform.GetChild(3).gameObject;
+		buttonPressPrompt = canvasTransform.GetChild(2).gameObject;
 		buttonPressPrompt.SetActive(false);
 		
 		exitMenuGO = canvasTransform.GetChild(1).gameObject;

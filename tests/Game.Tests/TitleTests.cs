@@ -13,6 +13,7 @@ public class TitleTests : EngineTest
 
         PlayerLoop.RunFrames(9);
         Assert.False(tsm.buttonPressPrompt.activeSelf);
+        Assert.True(tsm.titleAnimation.activeSelf);
         Assert.True(tsm.titleAnimationAnimator.GetBool("isInTitleAnimation"));
 
         PlayerLoop.RunFrame();
