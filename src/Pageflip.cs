@@ -52,7 +52,7 @@ public class Pageflip : MonoBehaviour
 		{
 			if (index == 0){ _animator.SetTrigger("none"); }
 
-			if (index == 1){ _animator.SetTrigger("fadeIn"); }
+			if (index == 1){ _animator.SetTrigger("fadeIn"); _animator.SetBool("noFadeIn", false); }
 			
 			if (index == 2) 
 			{ 
