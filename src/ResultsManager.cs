@@ -375,7 +375,7 @@ public class ResultsManager : MonoBehaviour
         }
 
         // Checked after every submit, so the second player to confirm a rematch starts the battle.
-        if (p1Rematch && p2Rematch)
+        if (p1Rematch && p2Rematch && !blackoutActive)
         {
             BlackoutBegin("Battle");
         }
