@@ -258,24 +258,24 @@ public class GameManager : MonoBehaviour
             print("(p1ControllerIndex == 0 && p1Num == -1) || p1Num == 0");
             DoControllerInputsUpdate(p1Inputs, keyboard1Controls, 0);
         }
-        else if (p1ControllerIndex == firstControllerIndex || p1Num == 2)
+        else if (p1ControllerIndex == firstControllerIndex && p1Num == -1 || p1Num == 2)
         {
-            print("p1ControllerIndex == firstControllerIndex || p1Num == 2");
+            print("(p1ControllerIndex == firstControllerIndex && p1Num == -1) || p1Num == 2");
             DoControllerInputsUpdate(p1Inputs, gamepad1Controls, 1);
         }
-        else if (p1ControllerIndex == firstControllerIndex + 1 || p1Num == 3)
+        else if (p1ControllerIndex == firstControllerIndex + 1 && p1Num == -1 || p1Num == 3)
         {
-            print("p1ControllerIndex == firstControllerIndex + 1 || p1Num == 3");
+            print("(p1ControllerIndex == firstControllerIndex + 1 && p1Num == -1) || p1Num == 3");
             DoControllerInputsUpdate(p1Inputs, gamepad2Controls, 1);
         }
-        else if (p1ControllerIndex == firstControllerIndex + 2 || p1Num == 4)
+        else if (p1ControllerIndex == firstControllerIndex + 2 && p1Num == -1 || p1Num == 4)
         {
-            print("p1ControllerIndex == firstControllerIndex + 2 || p1Num == 4");
+            print("(p1ControllerIndex == firstControllerIndex + 2 && p1Num == -1) || p1Num == 4");
             DoControllerInputsUpdate(p1Inputs, gamepad3Controls, 1);
         }
-        else if (p1ControllerIndex == firstControllerIndex + 3 || p1Num == 5)
+        else if (p1ControllerIndex == firstControllerIndex + 3 && p1Num == -1 || p1Num == 5)
         {
-            print("p1ControllerIndex == firstControllerIndex + 3 || p1Num == 5");
+            print("(p1ControllerIndex == firstControllerIndex + 3 && p1Num == -1) || p1Num == 5");
             DoControllerInputsUpdate(p1Inputs, gamepad4Controls, 1);
         }
         else
@@ -288,13 +288,13 @@ public class GameManager : MonoBehaviour
             print("(p2ControllerIndex == 0 && p2Num == -1) || p2Num == 1");
             DoControllerInputsUpdate(p2Inputs, keyboard2Controls, 0);
         }
-        else if (p2ControllerIndex == firstControllerIndex || p2Num == 2)
+        else if (p2ControllerIndex == firstControllerIndex && p2Num == -1 || p2Num == 2)
             DoControllerInputsUpdate(p2Inputs, gamepad1Controls, 1);
-        else if (p2ControllerIndex == firstControllerIndex + 1 || p2Num == 3)
+        else if (p2ControllerIndex == firstControllerIndex + 1 && p2Num == -1 || p2Num == 3)
             DoControllerInputsUpdate(p2Inputs, gamepad2Controls, 1);
-        else if (p2ControllerIndex == firstControllerIndex + 2 || p2Num == 4)
+        else if (p2ControllerIndex == firstControllerIndex + 2 && p2Num == -1 || p2Num == 4)
             DoControllerInputsUpdate(p2Inputs, gamepad3Controls, 1);
-        else if (p2ControllerIndex == firstControllerIndex + 3 || p2Num == 5)
+        else if (p2ControllerIndex == firstControllerIndex + 3 && p2Num == -1 || p2Num == 5)
             DoControllerInputsUpdate(p2Inputs, gamepad4Controls, 1);
         else
         {

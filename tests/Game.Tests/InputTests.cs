@@ -348,6 +348,23 @@ public class ButtonConfigMMTests : EngineTest
     }
 
     [Fact]
+    public void AGamepadChosenInTheListSavesIntoItsOwnBlock()
+    {
+        var s = new ButtonConfigMMScene(Actions(), gamepads: 2);
+        s.gm.p1ControllerIndex = s.gm.firstControllerIndex;  // As a training started on gamepad 1 leaves it.
+        s.Open();
+        var pad2 = s.players[3];
+        Rows(s.players[0], 3);
+        pad2.OnSubmit();
+        Rows(pad2, 7);
+        pad2.OnSubmit();
+        Press("<Gamepad>/rightTrigger");
+        pad2.OnCancel();
+        Assert.Equal(("<Gamepad>/buttonWest", "<Gamepad>/rightTrigger"), (SavedLines()[28 + 7], SavedLines()[41 + 7]));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void SecondKeyboardEditsAndSavesItsOwnBlock()
     {
         var s = new ButtonConfigMMScene(Actions());
