@@ -409,11 +409,10 @@ public class ButtonConfigManager : MonoBehaviour
                 controllerTextGOs[0].transform.GetChild(1).gameObject.SetActive(gm.p1ControllerType == ControllerType.Keyboard);
                 controllerTextGOs[1].transform.GetChild(1).gameObject.SetActive(gm.p2ControllerType == ControllerType.Keyboard);
                 print(gm.p1ControllerIndex);
-                // The loop runs from 0 up to and including the joystick count, touching text i +
-                // 2. With 3 or more joysticks this goes past text 5, the last of the six texts.
+                // Joystick i has text i + 2, the texts that ControllerTextsUpdate shows.
                 // Each text shows a P1 marker at child 0 and a P2 marker at child 1 for the
                 // controller index that the player owns.
-                for (int i = 0; i <= Input.GetJoystickNames().Length; i ++)
+                for (int i = 0; i < Input.GetJoystickNames().Length; i ++)
                 {
                     controllerTextGOs[i + 2].transform.GetChild(1).GetChild(0).gameObject.SetActive(i + gm.firstControllerIndex == gm.p1ControllerIndex);
                     controllerTextGOs[i + 2].transform.GetChild(1).GetChild(1).gameObject.SetActive(i + gm.firstControllerIndex == gm.p2ControllerIndex);
@@ -626,7 +625,7 @@ public class ButtonConfigManager : MonoBehaviour
             else
             {
                 indexName =  InputControlPath.ToHumanReadableString(
-                    p1Controller.P2Inputs[index - 2].bindings[p2SchemeType].effectivePath,
+                    p2Controller.P2Inputs[index - 2].bindings[p2SchemeType].effectivePath,
                     InputControlPath.HumanReadableStringOptions.UseShortNames
                 );
             }
@@ -734,11 +733,10 @@ public class ButtonConfigManager : MonoBehaviour
             
             // A-Z letters.
             default:
-                // The default case takes the first character and subtracts 64, so A is 1 and Z is
-                // 26 in keyboardSprites. It expects an uppercase letter. Empty names, digits and
-                // other symbols produce an index out of range.
+                // A single uppercase letter takes its character minus 64, so A is 1 and Z is 26 in
+                // keyboardSprites. Any other name (digits, "Space", empty) takes slot 0, before A.
                 char[] letter = indexName.ToCharArray();
-                spriteChosen = keyboardSprites[letter[0] - 64];
+                spriteChosen = keyboardSprites[letter.Length == 1 && letter[0] >= 'A' && letter[0] <= 'Z' ? letter[0] - 64 : 0];
                 break;
         }
 

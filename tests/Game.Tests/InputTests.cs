@@ -231,8 +231,12 @@ public class ButtonConfigMMTests : EngineTest
         var p1 = s.players[0];
         Assert.Same(s.keyboardSprites['J' - 64], s.bcm.leftSideButtons[6].sprite);
         Assert.Equal("Select a button for AttackA.", s.bcm.leftSideMessageTexts[0].text);
+        Assert.Same(s.keyboardSprites[0], s.bcm.leftSideButtons[4].sprite);      // Dash's "Space": no letter sprite.
         Press("<Mouse>/leftButton");
         Assert.True(s.bcm.p1ChangeOn);
+        Press("<Keyboard>/1");
+        Assert.Same(s.keyboardSprites[0], s.bcm.leftSideButtons[6].sprite);
+        p1.OnSubmit();
         Press("<Keyboard>/x");
         Assert.False(s.bcm.p1ChangeOn);
         Assert.Same(s.keyboardSprites['X' - 64], s.bcm.leftSideButtons[6].sprite);
@@ -382,6 +386,24 @@ public class ButtonConfigMMTests : EngineTest
         p2.OnCancel();
         Assert.True(s.bcm.isInControllerSelect);
         Assert.Equal(("<Keyboard>/j", "<Keyboard>/m"), (SavedLines()[2 + 7], SavedLines()[15 + 7]));
+        Assert.Empty(errors);
+    }
+}
+
+public class BattleButtonConfigTests : BattleTest
+{
+    [Fact]
+    public void OpensFromThePauseWithFourGamepadsAndMarksPlayer2sOnItsText()
+    {
+        for (int i = 0; i < 4; i++) InputSystem.AddDevice(new Gamepad("Gamepad"));
+        // As the splash and a versus with player 2 on the fourth gamepad leave it.
+        Fight(g => { g.SetFirstControllerIndex(); g.p2ControllerIndex = g.firstControllerIndex + 3; });
+        bm.p1Controller.OnPause();
+        Assert.True(PlayerLoop.RunUntil(() => bm.isPaused && bm.pauseScreen0Index == 0, 60));
+        for (int i = 0; i < 2; i++) bm.p1Controller.OnNavigate(new InputValue(new Vector2(0, -1)));
+        bm.p1Controller.OnSubmit();
+        Assert.True(bm.p1Controller.isInButtonConfig);
+        Assert.Equal(new[] { false, false, false, true }, bm.bcm.controllerTextGOs.Skip(2).Select(t => t.transform.GetChild(1).GetChild(1).gameObject.activeSelf));
         Assert.Empty(errors);
     }
 }
