@@ -324,7 +324,7 @@ public class ButtonConfigManagerMM : ButtonConfigManager
                     leftSideDuplicateOptionCursors[1].SetActive(!p1DuplicateOption);
                 }
             }
-            else if (leftSideReset && playerNum == 1)
+            else if (leftSideReset)
             {
                 if (y != 0)
                 {

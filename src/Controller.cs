@@ -248,8 +248,8 @@ public class Controller : MonoBehaviour
         else
         {
             // Up is rebound on the movement composite and on jump in parallel, keeping jump tied
-            // to up. Only the jump operation finishes the remap; the movement operation is
-            // replaced in the field and never disposed here.
+            // to up. Only the jump operation finishes the remap, and it disposes itself; the
+            // movement operation is replaced in the field and never disposed here.
             rebindingOperation =
                 movement.PerformInteractiveRebinding(currentRemapIndex)
                 .WithControlsExcluding("Mouse")
@@ -262,6 +262,7 @@ public class Controller : MonoBehaviour
                 .OnComplete
                 (operation =>
                 {
+                    operation.Dispose();
                     InputRemapComplete(currentRemapAction, currentRemapIndex);
                 })
                 .Start();
