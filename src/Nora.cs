@@ -718,8 +718,8 @@ public class Nora : _Character
                 bm.superAnimator.SetTrigger("Lighten");                    
             }
             currentFrameData--;
-            // Either name differs from one of the two, so this check passes for every move.
-            if (currentAttackName != "Shoryu" || currentAttackName != "FlipKick")
+            // Shoryu and flip kick keep their attacks locked until they land.
+            if (currentAttackName != "Shoryu" && currentAttackName != "FlipKick")
             {
                 ToggleAttackUsability(false, true);
             }

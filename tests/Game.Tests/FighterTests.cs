@@ -248,6 +248,7 @@ public class NoraTests : FighterTest
             Step();
             Assert.Equal((name, 100 - cost), (nora.currentAttackName, nora.currentMP));
             Hold(nora, 0);
+            if (name == "FlipKick") { Air(nora, 3); Step(); } // the kick leaves the ground
             Air(nora, 0);
             Step(25);
         }
@@ -270,6 +271,22 @@ public class NoraTests : FighterTest
         Press(nora, "F");
         Step();
         Assert.Equal(("Tatsu", 50), (nora.currentAttackName, nora.currentMP));
+    }
+
+    [Fact]
+    public void AShoryuThatEndsInTheAirLocksHerAttacksUntilSheLands()
+    {
+        Start();
+        Hold(nora, 0, -1);
+        Press(nora, "F");
+        Step();
+        Hold(nora, 0);
+        Air(nora, 3);
+        Step(21);
+        Assert.True(nora.currentAttackName == "" && !nora.canUse5A && !nora.canUseShoryu);
+        Air(nora, 0);
+        Step(4);
+        Assert.True(nora.canUse5A && nora.canUseShoryu);
     }
 
     [Fact]
