@@ -50,7 +50,7 @@ public class _Projectile : MonoBehaviour
 		user = newUser;
 		bm = newBM;
 		
-		if (newDamage != 0){ _transform.GetChild(1).GetComponent<_ProjectileHitbox>().damage = newDamage; }
+		if (newDamage != 0){ transform.GetChild(0).GetComponent<_ProjectileHitbox>().damage = newDamage; }
 
 		if (newDirection != 0)
 		{
