@@ -36,12 +36,12 @@ public class BattleSceneAfterfill : MonoBehaviour
             }
             else if (currentSliderValue > currentCharacterHealth)
             {
-                // Slider and tracked value move together; the clamp below fixes only
-                // currentSliderValue, so slider.value can end below health by up to one step.
+                // Slider and tracked value move together; the clamp below stops both at health.
                 slider.value -= sliderDiminishRate;
                 currentSliderValue -= sliderDiminishRate;
                 if (currentSliderValue < currentCharacterHealth)
                 {
+                    slider.value = currentCharacterHealth;
                     currentSliderValue = currentCharacterHealth;
                 }
             }
@@ -52,9 +52,8 @@ public class BattleSceneAfterfill : MonoBehaviour
     {
         slider.maxValue = (int)maxHP;
         slider.value = currentHP;
-        // Starts the tracked value at max, not currentHP, so a lower currentHP triggers a drain on
-        // the next health update.
-        currentSliderValue = (int)maxHP;
+        // The tracked value starts where the slider shows, so only a later loss drains.
+        currentSliderValue = currentHP;
     }
 
     public void UpdateCurrentHealth(int newCurrentCharacterHealth)

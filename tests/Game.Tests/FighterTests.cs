@@ -720,7 +720,7 @@ public class MeterAndItemTests : FighterTest
         Step(5);
         Assert.Equal(1000, afterfill.slider.value);
         Step(4);
-        Assert.Equal((880f, 900), (afterfill.slider.value, afterfill.currentSliderValue));
+        Assert.Equal((900f, 900), (afterfill.slider.value, afterfill.currentSliderValue));
     }
 
     [Fact]
