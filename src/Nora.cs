@@ -553,7 +553,7 @@ public class Nora : _Character
                 Shoryu();
                 return;
             }
-            else if (functionInputBuffer > 0 && !isGrounded && canUseJ2C && airActionCooldownLeft == 0 && currentMP >= 10)
+            else if (functionInputBuffer > 0 && !isGrounded && canUseJ2C && airActionCooldownLeft == 0 && currentMP >= 30)
             {
                 C2Jumping();
                 return;
@@ -976,9 +976,8 @@ public class Nora : _Character
         }
         else
         {
-            // The int Range excludes its upper bound, so the last clip in voiceClipsIntro is never
-            // picked; an array with one entry or fewer gives Range(0, 0), which returns 0.
-            int action = UnityEngine.Random.Range(0, voiceClipsIntro.Length - 1);
+            // The int Range excludes its upper bound, so any clip in voiceClipsIntro can be picked.
+            int action = UnityEngine.Random.Range(0, voiceClipsIntro.Length);
             soundScript.PlaySoundEffect(voiceClipsIntro[action], "", dialogueDelay);
             if (action == 0)
             {
