@@ -571,12 +571,14 @@ public class CharacterSelectManager : MonoBehaviour
         }
 
         // Fallback that re-lights the roster cursors if the P1 highlight was cleared, for example
-        // by another animator state. It indexes with p1CurrentButton, which LayoutUpdate sets to
-        // -1 while P1 has not joined.
-        if (!isInBlackoutReverse && !returnMenu && !rosterButtonAnimators[p1CurrentButton].GetBool("P1"))
+        // by another animator state. LayoutUpdate holds an unjoined player's cursor at -1, so it
+        // runs only once P1 has joined and lights P2's cursor only once P2 has joined.
+        if (!isInBlackoutReverse && !returnMenu && p1Active && !rosterButtonAnimators[p1CurrentButton].GetBool("P1"))
         {
             rosterButtonAnimators[p1CurrentButton].SetBool("P1", true);
-            rosterButtonAnimators[p2CurrentButton].SetBool("P2", true);
+            if (p2Active) {
+                rosterButtonAnimators[p2CurrentButton].SetBool("P2", true);
+            }
         }
     }
     

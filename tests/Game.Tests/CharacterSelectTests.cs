@@ -61,8 +61,9 @@ public class CharacterSelectTests : EngineTest
     public void VersusBothPickFighterAndColourReadyThenConfirmAStageAndVersusLoads()
     {
         Arrive(); Begin();
+        Turn("pageflip");                     // The opening flip ends before either player joins.
         scene.p1.OnSubmit();
-        Turn("pageflip");
+        PlayerLoop.RunFrame();
         scene.p1.OnNavigate(Stick(1, 0));
         scene.p1.OnSubmit();
         scene.p2.OnSubmit();                  // P2 joins while P1 picks Deirdre's colour.
