@@ -827,9 +827,9 @@ public class CharacterSelectManager : MonoBehaviour
             
             default:
                 print(inputString);
-                // Any other name uses its first character code minus 64. Example: "A" (65) gives
-                // keyboard icon 1.
-                inputImage.sprite = configMessageKeyboardIcons[temp[0] - 64];
+                // A single letter A-Z uses its character code minus 64. Example: "A" (65) gives
+                // keyboard icon 1. Any other name (digits, names such as "Space", empty) takes icon 0.
+                inputImage.sprite = configMessageKeyboardIcons[temp.Length == 1 && temp[0] >= 'A' && temp[0] <= 'Z' ? temp[0] - 64 : 0];
                 break;
         }
     }

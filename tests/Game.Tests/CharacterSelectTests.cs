@@ -154,6 +154,8 @@ public class CharacterSelectTests : EngineTest
         var bcm = scene.bcm;
         var confirmPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(0).GetChild(1).GetComponent<Image>();
         Assert.Same(csm.configMessageKeyboardIcons['J' - 64], confirmPrompt.sprite);
+        var configPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>();
+        Assert.Same(csm.configMessageKeyboardIcons[0], configPrompt.sprite);     // Escape is no single letter.
 
         scene.p1.OnStart();
         bcm.leftSideParentAnimator.Play("Button Config");
