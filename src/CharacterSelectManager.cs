@@ -1364,10 +1364,10 @@ public class CharacterSelectManager : MonoBehaviour
         }
 
         print("stageSelectIndex " + stageSelectIndex);
-        // The display and description use the slot index, not index + row. They follow the visible
-        // slot position.
+        // The display uses the slot index, not index + row. It follows the visible slot position;
+        // the description is the highlighted stage's, at index + row.
         stageSelectDisplay.SetInteger("Index", stageSelectIndex);
-        stageSelectDescriptionText.text = stageSelectDescriptions[stageSelectIndex];
+        stageSelectDescriptionText.text = stageSelectDescriptions[stageSelectIndex + stageSelectRow];
         
         if (direction != 0)
         {
@@ -1384,7 +1384,7 @@ public class CharacterSelectManager : MonoBehaviour
         gm.p2Color = p2Color;
         // do not strictly need to include -1 here since in a versus situation the game instance it's calling doesn't include it.
         // Strictly speaking, full roster would be a +1 since stageselector includes "random"
-        gm.battleStageIndex = stageSelectIndex - 1;
+        gm.battleStageIndex = stageSelectIndex + stageSelectRow - 1;
         
         // Begin Loading
         if (trainingSelect)

@@ -18,7 +18,8 @@ public class CharacterSelectScene
     public Animator Pageflip => ui.GetChild(13).GetComponent<Animator>();
     public Animator Blackout => ui.GetChild(12).GetComponent<Animator>();
 
-    /// <summary>Roster: Nora, Deirdre, random (last). Config rows: back, up, down, left, right, dash, pause, A, B, reset.</summary>
+    /// <summary>Roster: Nora, Deirdre, random (last). Stages: random and five more, on a board of five slots.
+    /// Config rows: back, up, down, left, right, dash, pause, A, B, reset.</summary>
     public CharacterSelectScene(InputActionAsset p1Actions, InputActionAsset p2Actions)
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -38,8 +39,8 @@ public class CharacterSelectScene
         csm.helpMenuDescription = new List<string> { "Nora's moves", "Deirdre's moves", "Either fighter" };
         csm.helpMenuDifficulty = new List<int> { 2, 3, 0 };
         csm.colorsPerCharacter = new List<int> { 4, 3, 1 };
-        csm.stageSelectTitles = new List<string> { "Random", "Stage 1", "Stage 2" };
-        csm.stageSelectDescriptions = new List<string> { "Any stage", "The first stage", "The second stage" };
+        csm.stageSelectTitles = new List<string> { "Random", "Stage 1", "Stage 2", "Stage 3", "Stage 4", "Stage 5" };
+        csm.stageSelectDescriptions = new List<string> { "Any stage", "Stage one", "Stage two", "Stage three", "Stage four", "Stage five" };
         csm.configMessageKeyboardIcons = Sprites(27);
         csm.configMessageGamepadIcons = Sprites(22);
 
@@ -55,7 +56,7 @@ public class CharacterSelectScene
         Child(stage, "Board");
         var names = Child(stage, "Names").transform;
         var icons = Child(stage, "Icons").transform;
-        foreach (var title in csm.stageSelectTitles) { Child(names, title).AddComponent<Text>(); Child(icons, title); }
+        foreach (var title in csm.stageSelectTitles.Take(5)) { Child(names, title).AddComponent<Text>(); Child(icons, title); }
         Animated(stage, "Display");
         Child(stage, "Description").AddComponent<Text>();
         Child(ui, "Controls");

@@ -81,11 +81,12 @@ public class CharacterSelectTests : EngineTest
         Turn("pageflipFadeIn");
         Turn("pageflip");
         Assert.True(csm.stageSelect);
-        scene.p1.OnNavigate(Stick(0, -1));
+        for (int i = 0; i < 4; i++) scene.p1.OnNavigate(Stick(0, -1));   // The fourth step scrolls the board a row.
+        Assert.Equal("Stage five", csm.stageSelectDescriptionText.text);
         scene.p1.OnSubmit();
         Turn("pageflipFadeIn");
 
-        Assert.Equal(("Deirdre", 1, "Deirdre", 3, 1), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
+        Assert.Equal(("Deirdre", 1, "Deirdre", 3, 4), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
         Assert.True(gm.canIntro);
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(errors);
