@@ -95,7 +95,7 @@ public class CharacterSelectManager : MonoBehaviour
     [Header("Timer")]
     public float timerMax;
     public float timerCurrent;
-    public bool timerIsOn;           // Toggles timer on or off based on what is chosen in settings.
+    public bool timerIsOn;           // Toggles timer on or off based on what is chosen in settings; off once a stage is confirmed.
     Animator timerAnimator;
     Animator timerTextAnimator;
     // UI
@@ -1377,6 +1377,8 @@ public class CharacterSelectManager : MonoBehaviour
 
     void StageSelectConfirm()
     {
+        // The timer stops here, so its run-out cannot confirm the stage again on later frames.
+        timerIsOn = false;
         // Saving gm information
         gm.p1Character = rosterButtonsNames[p1CurrentButton];
         gm.p1Color = p1Color;

@@ -232,6 +232,9 @@ public class CharacterSelectTests : EngineTest
         Turn("pageflipFadeIn");
         Turn("pageflip");
         Assert.True(PlayerLoop.RunUntil(() => gm.p1Character != "", 600));
+        scene.Pageflip.SetBool("turn", false);    // The animator takes the trigger as the page starts to turn.
+        PlayerLoop.RunFrame();
+        Assert.False(scene.Pageflip.GetBool("turn"));   // The run-out confirms the stage once.
         Assert.Equal(("Nora", 1, "Nora", 2, 0), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
         Turn("pageflipFadeIn");
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
