@@ -619,7 +619,7 @@ public class CharacterSelectManager : MonoBehaviour
                     P1UIReadyText.text = "READY!";
                     P1UIEasyModeText.SetActive(false);
                     P1UIEasyModeFillGO.SetActive(gm.p1IncreasedMaxBuffer);
-                    P1UIEasyModeFillGO.SetActive(gm.p1IncreasedMaxBuffer);
+                    P1UIEasyModeFill.SetActive(gm.p1IncreasedMaxBuffer);
                 }
                 else
                 {
@@ -1036,12 +1036,14 @@ public class CharacterSelectManager : MonoBehaviour
                 {
                     HelpMenu(2, false);
                 }
+                configMessageP2GOAnimator.SetInteger("phase", 1);
             }
             else
             {
                 p2Color = 1;
                 p2Phase = 0;
                 ColorSelectAnimationUpdate(2);
+                configMessageP2GOAnimator.SetInteger("phase", 0);
             }
         }
     }
@@ -1236,6 +1238,7 @@ public class CharacterSelectManager : MonoBehaviour
                 {
                     StartCoroutine(PlayerReadyWait());
                 }
+                configMessageP2GOAnimator.SetInteger("phase", 2);
             }
             else
             {
@@ -1675,7 +1678,7 @@ public class CharacterSelectManager : MonoBehaviour
             switch (inputActionP1.name)
             {
                 case "Movement":
-                    buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(compositeBindingIndexP2).GetComponent<Animator>();
+                    buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(compositeBindingIndexP1).GetComponent<Animator>();
                     break;
                 case "AttackA":
                     buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(5).GetComponent<Animator>();
@@ -2029,10 +2032,9 @@ public class CharacterSelectManager : MonoBehaviour
                             print("P1 random");
                             p1CurrentButton = 0;
                             CharacterSelectButtonAnimUpdate(1);
-                            // P1's random pick always lands on roster index 0. The colour range
-                            // here starts at 0, while P2's starts at 1. ColorSelectUpdate below
-                            // then wraps any value of 0 or less to the character's last colour.
-                            p1Color = Random.Range(0, colorsPerCharacter[p1CurrentButton]+1);
+                            // P1's random pick always lands on roster index 0. The colour is one
+                            // of the character's colours, 1 to the last, as P2's is.
+                            p1Color = Random.Range(1, colorsPerCharacter[p1CurrentButton]+1);
                             // Avoids matching the other player's fighter and colour. It steps one
                             // colour down, or to 2 if that drops below 1.
                             if (p2Color == p1Color && p1CurrentButton == p2CurrentButton) {
