@@ -95,7 +95,7 @@ public class CharacterSelectManager : MonoBehaviour
     [Header("Timer")]
     public float timerMax;
     public float timerCurrent;
-    public bool timerIsOn;           // Toggles timer on or off based on what is chosen in settings.
+    public bool timerIsOn;           // Toggles timer on or off based on what is chosen in settings; off once a stage is confirmed.
     Animator timerAnimator;
     Animator timerTextAnimator;
     // UI
@@ -571,12 +571,14 @@ public class CharacterSelectManager : MonoBehaviour
         }
 
         // Fallback that re-lights the roster cursors if the P1 highlight was cleared, for example
-        // by another animator state. It indexes with p1CurrentButton, which LayoutUpdate sets to
-        // -1 while P1 has not joined.
-        if (!isInBlackoutReverse && !returnMenu && !rosterButtonAnimators[p1CurrentButton].GetBool("P1"))
+        // by another animator state. LayoutUpdate holds an unjoined player's cursor at -1, so it
+        // runs only once P1 has joined and lights P2's cursor only once P2 has joined.
+        if (!isInBlackoutReverse && !returnMenu && p1Active && !rosterButtonAnimators[p1CurrentButton].GetBool("P1"))
         {
             rosterButtonAnimators[p1CurrentButton].SetBool("P1", true);
-            rosterButtonAnimators[p2CurrentButton].SetBool("P2", true);
+            if (p2Active) {
+                rosterButtonAnimators[p2CurrentButton].SetBool("P2", true);
+            }
         }
     }
     
@@ -617,7 +619,7 @@ public class CharacterSelectManager : MonoBehaviour
                     P1UIReadyText.text = "READY!";
                     P1UIEasyModeText.SetActive(false);
                     P1UIEasyModeFillGO.SetActive(gm.p1IncreasedMaxBuffer);
-                    P1UIEasyModeFillGO.SetActive(gm.p1IncreasedMaxBuffer);
+                    P1UIEasyModeFill.SetActive(gm.p1IncreasedMaxBuffer);
                 }
                 else
                 {
@@ -825,9 +827,9 @@ public class CharacterSelectManager : MonoBehaviour
             
             default:
                 print(inputString);
-                // Any other name uses its first character code minus 64. Example: "A" (65) gives
-                // keyboard icon 1.
-                inputImage.sprite = configMessageKeyboardIcons[temp[0] - 64];
+                // A single letter A-Z uses its character code minus 64. Example: "A" (65) gives
+                // keyboard icon 1. Any other name (digits, names such as "Space", empty) takes icon 0.
+                inputImage.sprite = configMessageKeyboardIcons[temp.Length == 1 && temp[0] >= 'A' && temp[0] <= 'Z' ? temp[0] - 64 : 0];
                 break;
         }
     }
@@ -1034,12 +1036,14 @@ public class CharacterSelectManager : MonoBehaviour
                 {
                     HelpMenu(2, false);
                 }
+                configMessageP2GOAnimator.SetInteger("phase", 1);
             }
             else
             {
                 p2Color = 1;
                 p2Phase = 0;
                 ColorSelectAnimationUpdate(2);
+                configMessageP2GOAnimator.SetInteger("phase", 0);
             }
         }
     }
@@ -1234,6 +1238,7 @@ public class CharacterSelectManager : MonoBehaviour
                 {
                     StartCoroutine(PlayerReadyWait());
                 }
+                configMessageP2GOAnimator.SetInteger("phase", 2);
             }
             else
             {
@@ -1362,10 +1367,10 @@ public class CharacterSelectManager : MonoBehaviour
         }
 
         print("stageSelectIndex " + stageSelectIndex);
-        // The display and description use the slot index, not index + row. They follow the visible
-        // slot position.
+        // The display uses the slot index, not index + row. It follows the visible slot position;
+        // the description is the highlighted stage's, at index + row.
         stageSelectDisplay.SetInteger("Index", stageSelectIndex);
-        stageSelectDescriptionText.text = stageSelectDescriptions[stageSelectIndex];
+        stageSelectDescriptionText.text = stageSelectDescriptions[stageSelectIndex + stageSelectRow];
         
         if (direction != 0)
         {
@@ -1375,6 +1380,8 @@ public class CharacterSelectManager : MonoBehaviour
 
     void StageSelectConfirm()
     {
+        // The timer stops here, so its run-out cannot confirm the stage again on later frames.
+        timerIsOn = false;
         // Saving gm information
         gm.p1Character = rosterButtonsNames[p1CurrentButton];
         gm.p1Color = p1Color;
@@ -1382,7 +1389,7 @@ public class CharacterSelectManager : MonoBehaviour
         gm.p2Color = p2Color;
         // do not strictly need to include -1 here since in a versus situation the game instance it's calling doesn't include it.
         // Strictly speaking, full roster would be a +1 since stageselector includes "random"
-        gm.battleStageIndex = stageSelectIndex - 1;
+        gm.battleStageIndex = stageSelectIndex + stageSelectRow - 1;
         
         // Begin Loading
         if (trainingSelect)
@@ -1671,7 +1678,7 @@ public class CharacterSelectManager : MonoBehaviour
             switch (inputActionP1.name)
             {
                 case "Movement":
-                    buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(compositeBindingIndexP2).GetComponent<Animator>();
+                    buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(compositeBindingIndexP1).GetComponent<Animator>();
                     break;
                 case "AttackA":
                     buttonConfigDuplicateAnimator = P1ButtonConfig.transform.GetChild(0).GetChild(5).GetComponent<Animator>();
@@ -2025,10 +2032,9 @@ public class CharacterSelectManager : MonoBehaviour
                             print("P1 random");
                             p1CurrentButton = 0;
                             CharacterSelectButtonAnimUpdate(1);
-                            // P1's random pick always lands on roster index 0. The colour range
-                            // here starts at 0, while P2's starts at 1. ColorSelectUpdate below
-                            // then wraps any value of 0 or less to the character's last colour.
-                            p1Color = Random.Range(0, colorsPerCharacter[p1CurrentButton]+1);
+                            // P1's random pick always lands on roster index 0. The colour is one
+                            // of the character's colours, 1 to the last, as P2's is.
+                            p1Color = Random.Range(1, colorsPerCharacter[p1CurrentButton]+1);
                             // Avoids matching the other player's fighter and colour. It steps one
                             // colour down, or to 2 if that drops below 1.
                             if (p2Color == p1Color && p1CurrentButton == p2CurrentButton) {

@@ -61,8 +61,9 @@ public class CharacterSelectTests : EngineTest
     public void VersusBothPickFighterAndColourReadyThenConfirmAStageAndVersusLoads()
     {
         Arrive(); Begin();
+        Turn("pageflip");                     // The opening flip ends before either player joins.
         scene.p1.OnSubmit();
-        Turn("pageflip");
+        PlayerLoop.RunFrame();
         scene.p1.OnNavigate(Stick(1, 0));
         scene.p1.OnSubmit();
         scene.p2.OnSubmit();                  // P2 joins while P1 picks Deirdre's colour.
@@ -80,11 +81,12 @@ public class CharacterSelectTests : EngineTest
         Turn("pageflipFadeIn");
         Turn("pageflip");
         Assert.True(csm.stageSelect);
-        scene.p1.OnNavigate(Stick(0, -1));
+        for (int i = 0; i < 4; i++) scene.p1.OnNavigate(Stick(0, -1));   // The fourth step scrolls the board a row.
+        Assert.Equal("Stage five", csm.stageSelectDescriptionText.text);
         scene.p1.OnSubmit();
         Turn("pageflipFadeIn");
 
-        Assert.Equal(("Deirdre", 1, "Deirdre", 3, 1), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
+        Assert.Equal(("Deirdre", 1, "Deirdre", 3, 4), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
         Assert.True(gm.canIntro);
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(errors);
@@ -153,6 +155,8 @@ public class CharacterSelectTests : EngineTest
         var bcm = scene.bcm;
         var confirmPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(0).GetChild(1).GetComponent<Image>();
         Assert.Same(csm.configMessageKeyboardIcons['J' - 64], confirmPrompt.sprite);
+        var configPrompt = scene.ui.GetChild(9).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>();
+        Assert.Same(csm.configMessageKeyboardIcons[0], configPrompt.sprite);     // Escape is no single letter.
 
         scene.p1.OnStart();
         bcm.leftSideParentAnimator.Play("Button Config");
@@ -228,6 +232,9 @@ public class CharacterSelectTests : EngineTest
         Turn("pageflipFadeIn");
         Turn("pageflip");
         Assert.True(PlayerLoop.RunUntil(() => gm.p1Character != "", 600));
+        scene.Pageflip.SetBool("turn", false);    // The animator takes the trigger as the page starts to turn.
+        PlayerLoop.RunFrame();
+        Assert.False(scene.Pageflip.GetBool("turn"));   // The run-out confirms the stage once.
         Assert.Equal(("Nora", 1, "Nora", 2, 0), (gm.p1Character, gm.p1Color, gm.p2Character, gm.p2Color, gm.battleStageIndex));
         Turn("pageflipFadeIn");
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
