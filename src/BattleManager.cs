@@ -232,6 +232,7 @@ public class BattleManager : MonoBehaviour
     private int cardIndex;
     int itemSelectConfirmTimerMax = 20;
     int itemSelectConfirmTimerLeft;
+    bool itemSelectOver;
     public bool itemSelectTimerOn;
     public float itemSelectTimerMax, itemSelectTimerLeft;
     public Text itemSelectTimerText;
@@ -668,7 +669,7 @@ public class BattleManager : MonoBehaviour
         }
 
         //ItemSelect
-        if (isInItemSelect)
+        if (isInItemSelect && !itemSelectOver)
         {
             //Time
             if (itemSelectTimerOn)
@@ -2700,6 +2701,8 @@ public class BattleManager : MonoBehaviour
 
     void ItemSelect(bool onOrOff = true)
     {
+        // Once the picks are made, the item timers stop; isInItemSelect stays on until the fade ends.
+        itemSelectOver = !onOrOff;
         if (onOrOff)
         {
             // Both players switch to menu maps for item select and go back to gameplay maps when

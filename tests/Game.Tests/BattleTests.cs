@@ -289,15 +289,20 @@ public class ItemSelectTests : BattleTest
     }
 
     [Fact]
-    public void WhenTheTimerRunsOutEachPlayerGetsTheMiddleCard()
+    public void WhenTheTimerRunsOutEachPlayerGetsTheMiddleCardOrTheNoneTheyChose()
     {
         OpenItemSelect();
-        string p1 = bm.itemSelectNames[bm.itemSelectP1CurrentCards[2]], p2 = bm.itemSelectNames[bm.itemSelectP2CurrentCards[2]];
+        string p2 = bm.itemSelectNames[bm.itemSelectP2CurrentCards[2]];
+        bm.p1Controller.OnCancel();
         PlayerLoop.RunFrames(275);
         Assert.Equal("5", bm.itemSelectTimerText.text);
-        Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP1Options.Count == 8, 300));
-        Assert.Equal(new[] { p1 }, bm.itemSelectP1Items.Concat(bm.P1.singleUseItemInputs));
-        Assert.Equal(new[] { p2 }, bm.itemSelectP2Items.Concat(bm.P2.singleUseItemInputs));
+        Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP2Options.Count == 8, 300));
+        PlayerLoop.RunFrames(30);
+        Assert.Equal((9, 8), (bm.itemSelectP1Options.Count, bm.itemSelectP2Options.Count));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
+        Assert.Empty(Owned(bm.P1));
+        Assert.Equal(new[] { p2 }, Owned(bm.P2));
         Assert.Empty(errors);
     }
 }
