@@ -2047,6 +2047,8 @@ public class BattleManager : MonoBehaviour
         // Both players start eligible for a perfect; the first hit each takes clears it.
         p1PerfectCheck = true;
         p2PerfectCheck = true;
+        // Each round's win type starts empty, an ordinary win, until a KO check names it.
+        winType = "";
 
         if (!canIntro)
         {

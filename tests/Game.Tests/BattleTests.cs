@@ -138,9 +138,9 @@ public class RoundTests : BattleTest
     }
 
     [Fact]
-    public void AKOWithNoDamageTakenIsAPerfectEvenAfterACombo()
+    public void AKOWithNoDamageTakenIsAPerfectEvenAfterAComboAndOnlyForThatRound()
     {
-        Fight(g => g.canItemSelect = false);
+        Fight(g => (g.canItemSelect, g.roundsToWin) = (false, 3));
         HoldKOGraphics();
         for (int i = 0; i < 3; i++) { Hit(bm.P1, 400); PlayerLoop.RunFrames(5); }
         Assert.True(PlayerLoop.RunUntil(() => bm.isInRoundOver, 30));
@@ -149,6 +149,16 @@ public class RoundTests : BattleTest
         ReleaseKOGraphics();
         Assert.True(PlayerLoop.RunUntil(() => gm.p2RoundWins.Count == 1, 30));
         Assert.Equal("P", gm.p2RoundWins[0]);
+
+        // The next round's plain KO is an ordinary win.
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
+        Hit(bm.P2, 100);
+        PlayerLoop.RunFrames(20);
+        Hit(bm.P1, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => gm.p2RoundWins.Count == 2, 60));
+        Assert.Equal("W", gm.p2RoundWins[1]);
     }
 
     [Fact]
