@@ -576,8 +576,8 @@ public class BattleManager : MonoBehaviour
 
 
         //UI
-        if (isInBlackoutReverse &&
-            (!UIBlackoutReverseAnimator.GetCurrentAnimatorStateInfo(0).IsName("BlackoutReverse") ||
+        if (isInBlackoutReverse && (gm.currentRoundNum == 1 ?
+            !UIBlackoutReverseAnimator.GetCurrentAnimatorStateInfo(0).IsName("BlackoutReverse") :
             UIBlackoutReverseAnimator2.GetCurrentAnimatorStateInfo(0).IsName("BattleFadeOut_Done")))
         {
             isInBlackoutReverse = false;

@@ -130,7 +130,12 @@ public class RoundTests : BattleTest
         Assert.Equal(2, gm.currentRoundNum);
         Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
-        Assert.True(PlayerLoop.RunUntil(() => bm.P2 != oldP2 && bm.P1.isControllable, 300));
+        Assert.True(PlayerLoop.RunUntil(() => bm.P2 != oldP2, 30));
+        PlayerLoop.RunFrames(30);
+        Assert.True(bm.isInBlackoutReverse);
+        Assert.False(bm.roundGraphic.activeSelf);
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable, 300));
         Assert.Equal((1000, 1000), (bm.P1.currentHP, bm.P2.currentHP));
         Assert.Equal(new Vector3(3, 0, 0), bm.P2.transform.position);
         Assert.Equal("Round 2", bm.roundGraphicText[0].text);
@@ -153,6 +158,7 @@ public class RoundTests : BattleTest
         // The next round's plain KO is an ordinary win.
         Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
         Hit(bm.P2, 100);
         PlayerLoop.RunFrames(20);
@@ -173,6 +179,7 @@ public class RoundTests : BattleTest
         Assert.Empty(gm.p2RoundWins);
         Assert.True(bm.isInBlackout);
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => gm.currentRoundNum == 3, 2400));
         Assert.Empty(errors);
     }
@@ -292,6 +299,7 @@ public class ItemSelectTests : BattleTest
         Assert.Equal(9, bm.itemSelectP2Options.Count);
 
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
         Assert.Equal(new[] { chosen }, Owned(bm.P1));
         Assert.Empty(Owned(bm.P2));
@@ -310,6 +318,7 @@ public class ItemSelectTests : BattleTest
         PlayerLoop.RunFrames(30);
         Assert.Equal((9, 8), (bm.itemSelectP1Options.Count, bm.itemSelectP2Options.Count));
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
         Assert.Empty(Owned(bm.P1));
         Assert.Equal(new[] { p2 }, Owned(bm.P2));
