@@ -324,7 +324,7 @@ public class BattleManager : MonoBehaviour
         {
             roundGraphicText[i] = roundGraphic.transform.GetChild(i).GetComponent<Text>();
         }
-        roundAnimator = readyGraphic.GetComponent<Animator>();
+        roundAnimator = roundGraphic.GetComponent<Animator>();
         fightGraphic = UI2.transform.GetChild(5).gameObject;
         fightAnimator = fightGraphic.GetComponent<Animator>();
 
@@ -1319,6 +1319,10 @@ public class BattleManager : MonoBehaviour
         // The capture waits for the end of the frame so the rendered image is complete. It is the
         // image the page flip shows when leaving the battle.
         yield return new WaitForEndOfFrame();
+        if (currentCapture != null)
+        {
+            Destroy(currentCapture);
+        }
         currentCapture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         currentCapture.ReadPixels(new Rect(0,0, Screen.width, Screen.height), 0, 0, false);
         currentCapture.Apply();
@@ -2677,7 +2681,7 @@ public class BattleManager : MonoBehaviour
             } else
             {
                 itemSelectP1CardImages[i].sprite = itemSelectCardEmpty;
-                itemSelectP1CardImages[i].color = new Color(0, 0, 0, 155);
+                itemSelectP1CardImages[i].color = new Color(0, 0, 0, 155f / 255f);
                 itemSelectP1CurrentCards[i] = -1;
             }
         }
@@ -2695,7 +2699,7 @@ public class BattleManager : MonoBehaviour
             else
             {
                 itemSelectP2CardImages[i].sprite = itemSelectCardEmpty;
-                itemSelectP2CardImages[i].color = new Color(0, 0, 0, 155);
+                itemSelectP2CardImages[i].color = new Color(0, 0, 0, 155f / 255f);
                 itemSelectP2CurrentCards[i] = -1;
             }
         }
@@ -2992,7 +2996,7 @@ public class BattleManager : MonoBehaviour
             {
                 PauseScreen4Button();
                 audioMenu.PlaySFX("Confirm");
-            } else if (pauseScreenPhase != 1)
+            } else if (pauseScreenPhase != 1 && pauseScreen0Index >= 0)
             {
                 //Evenet system button press
                 EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
