@@ -232,6 +232,7 @@ public class BattleManager : MonoBehaviour
     private int cardIndex;
     int itemSelectConfirmTimerMax = 20;
     int itemSelectConfirmTimerLeft;
+    bool itemSelectOver;
     public bool itemSelectTimerOn;
     public float itemSelectTimerMax, itemSelectTimerLeft;
     public Text itemSelectTimerText;
@@ -323,7 +324,7 @@ public class BattleManager : MonoBehaviour
         {
             roundGraphicText[i] = roundGraphic.transform.GetChild(i).GetComponent<Text>();
         }
-        roundAnimator = readyGraphic.GetComponent<Animator>();
+        roundAnimator = roundGraphic.GetComponent<Animator>();
         fightGraphic = UI2.transform.GetChild(5).gameObject;
         fightAnimator = fightGraphic.GetComponent<Animator>();
 
@@ -575,8 +576,8 @@ public class BattleManager : MonoBehaviour
 
 
         //UI
-        if (isInBlackoutReverse &&
-            (!UIBlackoutReverseAnimator.GetCurrentAnimatorStateInfo(0).IsName("BlackoutReverse") ||
+        if (isInBlackoutReverse && (gm.currentRoundNum == 1 ?
+            !UIBlackoutReverseAnimator.GetCurrentAnimatorStateInfo(0).IsName("BlackoutReverse") :
             UIBlackoutReverseAnimator2.GetCurrentAnimatorStateInfo(0).IsName("BattleFadeOut_Done")))
         {
             isInBlackoutReverse = false;
@@ -668,7 +669,7 @@ public class BattleManager : MonoBehaviour
         }
 
         //ItemSelect
-        if (isInItemSelect)
+        if (isInItemSelect && !itemSelectOver)
         {
             //Time
             if (itemSelectTimerOn)
@@ -1318,6 +1319,10 @@ public class BattleManager : MonoBehaviour
         // The capture waits for the end of the frame so the rendered image is complete. It is the
         // image the page flip shows when leaving the battle.
         yield return new WaitForEndOfFrame();
+        if (currentCapture != null)
+        {
+            Destroy(currentCapture);
+        }
         currentCapture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         currentCapture.ReadPixels(new Rect(0,0, Screen.width, Screen.height), 0, 0, false);
         currentCapture.Apply();
@@ -2046,6 +2051,8 @@ public class BattleManager : MonoBehaviour
         // Both players start eligible for a perfect; the first hit each takes clears it.
         p1PerfectCheck = true;
         p2PerfectCheck = true;
+        // Each round's win type starts empty, an ordinary win, until a KO check names it.
+        winType = "";
 
         if (!canIntro)
         {
@@ -2674,7 +2681,7 @@ public class BattleManager : MonoBehaviour
             } else
             {
                 itemSelectP1CardImages[i].sprite = itemSelectCardEmpty;
-                itemSelectP1CardImages[i].color = new Color(0, 0, 0, 155);
+                itemSelectP1CardImages[i].color = new Color(0, 0, 0, 155f / 255f);
                 itemSelectP1CurrentCards[i] = -1;
             }
         }
@@ -2692,7 +2699,7 @@ public class BattleManager : MonoBehaviour
             else
             {
                 itemSelectP2CardImages[i].sprite = itemSelectCardEmpty;
-                itemSelectP2CardImages[i].color = new Color(0, 0, 0, 155);
+                itemSelectP2CardImages[i].color = new Color(0, 0, 0, 155f / 255f);
                 itemSelectP2CurrentCards[i] = -1;
             }
         }
@@ -2700,6 +2707,8 @@ public class BattleManager : MonoBehaviour
 
     void ItemSelect(bool onOrOff = true)
     {
+        // Once the picks are made, the item timers stop; isInItemSelect stays on until the fade ends.
+        itemSelectOver = !onOrOff;
         if (onOrOff)
         {
             // Both players switch to menu maps for item select and go back to gameplay maps when
@@ -2987,7 +2996,7 @@ public class BattleManager : MonoBehaviour
             {
                 PauseScreen4Button();
                 audioMenu.PlaySFX("Confirm");
-            } else if (pauseScreenPhase != 1)
+            } else if (pauseScreenPhase != 1 && pauseScreen0Index >= 0)
             {
                 //Evenet system button press
                 EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();

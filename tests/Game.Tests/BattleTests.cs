@@ -130,7 +130,12 @@ public class RoundTests : BattleTest
         Assert.Equal(2, gm.currentRoundNum);
         Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
-        Assert.True(PlayerLoop.RunUntil(() => bm.P2 != oldP2 && bm.P1.isControllable, 300));
+        Assert.True(PlayerLoop.RunUntil(() => bm.P2 != oldP2, 30));
+        PlayerLoop.RunFrames(30);
+        Assert.True(bm.isInBlackoutReverse);
+        Assert.False(bm.roundGraphic.activeSelf);
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable, 300));
         Assert.Equal((1000, 1000), (bm.P1.currentHP, bm.P2.currentHP));
         Assert.Equal(new Vector3(3, 0, 0), bm.P2.transform.position);
         Assert.Equal("Round 2", bm.roundGraphicText[0].text);
@@ -138,9 +143,9 @@ public class RoundTests : BattleTest
     }
 
     [Fact]
-    public void AKOWithNoDamageTakenIsAPerfectEvenAfterACombo()
+    public void AKOWithNoDamageTakenIsAPerfectEvenAfterAComboAndOnlyForThatRound()
     {
-        Fight(g => g.canItemSelect = false);
+        Fight(g => (g.canItemSelect, g.roundsToWin) = (false, 3));
         HoldKOGraphics();
         for (int i = 0; i < 3; i++) { Hit(bm.P1, 400); PlayerLoop.RunFrames(5); }
         Assert.True(PlayerLoop.RunUntil(() => bm.isInRoundOver, 30));
@@ -149,6 +154,17 @@ public class RoundTests : BattleTest
         ReleaseKOGraphics();
         Assert.True(PlayerLoop.RunUntil(() => gm.p2RoundWins.Count == 1, 30));
         Assert.Equal("P", gm.p2RoundWins[0]);
+
+        // The next round's plain KO is an ordinary win.
+        Assert.True(PlayerLoop.RunUntil(() => bm.isInBlackout, 200));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
+        Hit(bm.P2, 100);
+        PlayerLoop.RunFrames(20);
+        Hit(bm.P1, 2000);
+        Assert.True(PlayerLoop.RunUntil(() => gm.p2RoundWins.Count == 2, 60));
+        Assert.Equal("W", gm.p2RoundWins[1]);
     }
 
     [Fact]
@@ -163,6 +179,7 @@ public class RoundTests : BattleTest
         Assert.Empty(gm.p2RoundWins);
         Assert.True(bm.isInBlackout);
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => gm.currentRoundNum == 3, 2400));
         Assert.Empty(errors);
     }
@@ -282,6 +299,7 @@ public class ItemSelectTests : BattleTest
         Assert.Equal(9, bm.itemSelectP2Options.Count);
 
         bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
         Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
         Assert.Equal(new[] { chosen }, Owned(bm.P1));
         Assert.Empty(Owned(bm.P2));
@@ -289,15 +307,21 @@ public class ItemSelectTests : BattleTest
     }
 
     [Fact]
-    public void WhenTheTimerRunsOutEachPlayerGetsTheMiddleCard()
+    public void WhenTheTimerRunsOutEachPlayerGetsTheMiddleCardOrTheNoneTheyChose()
     {
         OpenItemSelect();
-        string p1 = bm.itemSelectNames[bm.itemSelectP1CurrentCards[2]], p2 = bm.itemSelectNames[bm.itemSelectP2CurrentCards[2]];
+        string p2 = bm.itemSelectNames[bm.itemSelectP2CurrentCards[2]];
+        bm.p1Controller.OnCancel();
         PlayerLoop.RunFrames(275);
         Assert.Equal("5", bm.itemSelectTimerText.text);
-        Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP1Options.Count == 8, 300));
-        Assert.Equal(new[] { p1 }, bm.itemSelectP1Items.Concat(bm.P1.singleUseItemInputs));
-        Assert.Equal(new[] { p2 }, bm.itemSelectP2Items.Concat(bm.P2.singleUseItemInputs));
+        Assert.True(PlayerLoop.RunUntil(() => bm.itemSelectP2Options.Count == 8, 300));
+        PlayerLoop.RunFrames(30);
+        Assert.Equal((9, 8), (bm.itemSelectP1Options.Count, bm.itemSelectP2Options.Count));
+        bm.UIBlackoutAnimator2.Play("BattleFadeIn_Done");
+        bm.UIBlackoutReverseAnimator2.Play("BattleFadeOut_Done");
+        Assert.True(PlayerLoop.RunUntil(() => bm.P1.isControllable && !bm.isInIntro, 300));
+        Assert.Empty(Owned(bm.P1));
+        Assert.Equal(new[] { p2 }, Owned(bm.P2));
         Assert.Empty(errors);
     }
 }
