@@ -1777,21 +1777,21 @@ public class BattleManager : MonoBehaviour
     //Spawns the players
     void SpawnCharacter(int playerNum, string name)
     {
-        GameObject tempObj = null;
+        GameObject characterPrefab = null;
 
         switch (name)
         {
             case "Nora":
                 if (gm.trainingSelect)
                 {
-                    tempObj = noraTrainingPrefab;
+                    characterPrefab = noraTrainingPrefab;
                 } else
                 {
-                    tempObj = noraPrefab;
+                    characterPrefab = noraPrefab;
                 } break;
 
             case "Deirdre":
-                tempObj = deirdrePrefab;
+                characterPrefab = deirdrePrefab;
                 break;
         }
 
@@ -1807,7 +1807,7 @@ public class BattleManager : MonoBehaviour
         // The fighter is spawned already paired with the device chosen for that player. The "P1"
         // scheme is replaced in FindPlayers.
         PlayerInput spawnedCharacter = PlayerInput.Instantiate(
-            tempObj, playerNum, "P1", -1, InputSystem.devices[
+            characterPrefab, playerNum, "P1", -1, InputSystem.devices[
                 controllerIndex]);
 
         if (playerNum == 1)
