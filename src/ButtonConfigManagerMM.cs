@@ -44,12 +44,12 @@ public class ButtonConfigManagerMM : ButtonConfigManager
         }
     }
 
-    public override void ButtonConfigMM(bool onOnOrff = true)
+    public override void ButtonConfigMM(bool onOrOff = true)
     {
         // Always sets the "Main Menu" animator flag, even when called with false.
         animator.SetBool("Main Menu", true);
 
-        if (onOnOrff)
+        if (onOrOff)
         {
             isInControllerSelect = true;
 
