@@ -419,12 +419,12 @@ public class GameManager : MonoBehaviour
 
         // int.Parse throws on a missing or non-numeric line, so a hand-edited file can stop the
         // load.
-        roundsToWin = int.Parse((readWriteLines[3]));
-        roundTimerMax = int.Parse((readWriteLines[5]));
-        masterVolume = int.Parse((readWriteLines[7]));
-        musicVolume = int.Parse((readWriteLines[9]));
-        soundEffectVolume = int.Parse((readWriteLines[11]));
-        voiceVolume = int.Parse((readWriteLines[13]));
+        roundsToWin = int.Parse(readWriteLines[3]);
+        roundTimerMax = int.Parse(readWriteLines[5]);
+        masterVolume = int.Parse(readWriteLines[7]);
+        musicVolume = int.Parse(readWriteLines[9]);
+        soundEffectVolume = int.Parse(readWriteLines[11]);
+        voiceVolume = int.Parse(readWriteLines[13]);
 
         canItemSelect = readWriteLines[15] == "1";
 
@@ -437,12 +437,12 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < 12; i++)
         {
-            keyboard1Controls[i].path = readWriteLines[2 + i].ToString();
-            keyboard2Controls[i].path = readWriteLines[15 + i].ToString();
-            gamepad1Controls[i].path = readWriteLines[28 + i].ToString();
-            gamepad2Controls[i].path = readWriteLines[41 + i].ToString();
-            gamepad3Controls[i].path = readWriteLines[54 + i].ToString();
-            gamepad4Controls[i].path = readWriteLines[67 + i].ToString();
+            keyboard1Controls[i].path = readWriteLines[2 + i];
+            keyboard2Controls[i].path = readWriteLines[15 + i];
+            gamepad1Controls[i].path = readWriteLines[28 + i];
+            gamepad2Controls[i].path = readWriteLines[41 + i];
+            gamepad3Controls[i].path = readWriteLines[54 + i];
+            gamepad4Controls[i].path = readWriteLines[67 + i];
         }
 
         readWriteLines = new string[] { };
