@@ -82,9 +82,6 @@ public class CharacterSelectManager : MonoBehaviour
     public Text P2HelpDescription;
     public Text P2HelpDifficulty;
 
-    // Tempoorary variables
-    int tempCurrentButton;
-    
     [Space(10)] // Random
     // Random
     public int currentRandomButton;
@@ -413,55 +410,55 @@ public class CharacterSelectManager : MonoBehaviour
         configMessageP2GO.SetActive(!trainingSelect);
         
         // Assigns inputs to satisfy messages.
-        int temp = 0;
+        int bindingIndex = 0;
         if (gm.p1ControlsCurrentType == ControllerType.Keyboard) {
-            temp = 0;
+            bindingIndex = 0;
         }
         else if (gm.p1ControlsCurrentType == ControllerType.Gamepad) {
-            temp = 1;
+            bindingIndex = 1;
         }
         configMessageP1ConfirmText = configMessageP1GO.transform.GetChild(0).gameObject;
         configMessageP1ConfirmInput = configMessageP1ConfirmText.transform.GetChild(1).GetComponent<Image>();
         // Action indices 1 to 4 in the current map are taken as confirm, cancel, config and help
         // for the prompt icons, so the order of actions in the map matters.
         ConfigMessageUpdateInputs(1, configMessageP1ConfirmInput, 
-            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[1].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[1].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP1CancelText = configMessageP1GO.transform.GetChild(1).gameObject;
         configMessageP1CancelInput = configMessageP1CancelText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(1, configMessageP1CancelInput, 
-            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[2].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[2].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP1ConfigText = configMessageP1GO.transform.GetChild(2).gameObject;
         configMessageP1ConfigInput = configMessageP1ConfigText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(1, configMessageP1ConfigInput, 
-            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[3].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[3].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP1HelpText = configMessageP1GO.transform.GetChild(3).gameObject;
         configMessageP1HelpInput = configMessageP1HelpText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(1, configMessageP1HelpInput, 
-            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[4].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p1PlayerInput.currentActionMap.actions[4].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         
-        temp = 0;
+        bindingIndex = 0;
         if (gm.p2ControllerType == ControllerType.Keyboard) {
-            temp = 0;
+            bindingIndex = 0;
         }
         else if (gm.p2ControllerType == ControllerType.Gamepad) {
-            temp = 1;
+            bindingIndex = 1;
         }
         configMessageP2ConfirmText = configMessageP2GO.transform.GetChild(0).gameObject;
         configMessageP2ConfirmInput = configMessageP2ConfirmText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(2, configMessageP2ConfirmInput, 
-            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[1].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[1].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP2CancelText = configMessageP2GO.transform.GetChild(1).gameObject;
         configMessageP2CancelInput = configMessageP2CancelText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(2, configMessageP2CancelInput, 
-            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[2].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[2].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP2ConfigText = configMessageP2GO.transform.GetChild(2).gameObject;
         configMessageP2ConfigInput = configMessageP2ConfigText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(2, configMessageP2ConfigInput, 
-            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[3].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[3].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         configMessageP2HelpText = configMessageP2GO.transform.GetChild(3).gameObject;
         configMessageP2HelpInput = configMessageP2HelpText.transform.GetChild(1).GetComponent<Image>();
         ConfigMessageUpdateInputs(2, configMessageP2HelpInput, 
-            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[4].bindings[temp].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
+            InputControlPath.ToHumanReadableString(p2PlayerInput.currentActionMap.actions[4].bindings[bindingIndex].effectivePath, InputControlPath.HumanReadableStringOptions.OmitDevice));
         
         // Blackout Reverse
         blackoutReverse = UI.transform.GetChild(11).gameObject;
@@ -741,7 +738,7 @@ public class CharacterSelectManager : MonoBehaviour
         // This could be potentially labor intensive, but would probably be the best solution for now.
         
         print(inputString);
-        char[] temp = inputString.ToCharArray();
+        char[] inputChars = inputString.ToCharArray();
 
         switch (inputString)
         {
@@ -829,7 +826,7 @@ public class CharacterSelectManager : MonoBehaviour
                 print(inputString);
                 // A single letter A-Z uses its character code minus 64. Example: "A" (65) gives
                 // keyboard icon 1. Any other name (digits, names such as "Space", empty) takes icon 0.
-                inputImage.sprite = configMessageKeyboardIcons[temp.Length == 1 && temp[0] >= 'A' && temp[0] <= 'Z' ? temp[0] - 64 : 0];
+                inputImage.sprite = configMessageKeyboardIcons[inputChars.Length == 1 && inputChars[0] >= 'A' && inputChars[0] <= 'Z' ? inputChars[0] - 64 : 0];
                 break;
         }
     }
