@@ -1013,8 +1013,7 @@ public class MainMenuManager : MonoBehaviour
         {
             // The second underline row is redrawn here only for the option being edited.
             // SettingsUpdate hides it again on deselect.
-            int i = settingsButtonIndex;
-            switch(i)
+            switch(settingsButtonIndex)
             {
                 case 0:
                     settingsRoundCountIndex += directionX;
