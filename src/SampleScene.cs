@@ -27,21 +27,21 @@ public class SampleScene : MonoBehaviour
     {
 		// Any tagged player whose playerNum is not 1 is treated as player 2, and with several such
 		// objects the last one found wins.
-		foreach (GameObject i in GameObject.FindGameObjectsWithTag("Player"))
+		foreach (GameObject player in GameObject.FindGameObjectsWithTag("Player"))
 		{
-			if (i.GetComponent<SampleSceneController>().playerNum == 1)
+			if (player.GetComponent<SampleSceneController>().playerNum == 1)
 			{
-				player1GO = i;
+				player1GO = player;
 				player1PI = player1GO.GetComponent<PlayerInput>();
 				player1PI.SwitchCurrentActionMap("Gameplay");
-				P1 = i.GetComponent<SampleSceneController>(); 
+				P1 = player.GetComponent<SampleSceneController>(); 
 			}
 			else
 			{
-				player2GO = i;
+				player2GO = player;
 				player2PI = player2GO.GetComponent<PlayerInput>();
 				player2PI.SwitchCurrentActionMap("Gameplay2");
-				P2 = i.GetComponent<SampleSceneController>();
+				P2 = player.GetComponent<SampleSceneController>();
 			}
 		}
 
