@@ -1242,10 +1242,10 @@ public class _Character : MonoBehaviour
     public void SpawnDustEffect()
     {
         GameObject temp = Instantiate(dustEffect, dustEffectSpawnPoint.position, Quaternion.identity);
-        int chance = 1;
+        int mirror = 1;
         // The effect is mirrored when the input does not match the facing.
-        if (xAxis != (int)_transform.localScale.x) chance = -1;
-        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * chance);
+        if (xAxis != (int)_transform.localScale.x) mirror = -1;
+        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * mirror);
     }
 
     /// <summary>
@@ -1254,9 +1254,9 @@ public class _Character : MonoBehaviour
     public void SpawnGustEffect()
     {
         GameObject temp = Instantiate(gustEffect, gustEffectSpawnPoint.position, Quaternion.identity);
-        int chance = 1;
-        if (xAxis != (int)_transform.localScale.x) chance = -1;
-        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * chance);
+        int mirror = 1;
+        if (xAxis != (int)_transform.localScale.x) mirror = -1;
+        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * mirror);
     }
 
     /// <summary> Checks whether the character is near either corner of the stage
@@ -1801,9 +1801,9 @@ public class _Character : MonoBehaviour
     public virtual void SpawnMagicSpark(float transformX = 0, float transformY = 0)
     {
         GameObject temp = Instantiate(magicSparkEffect, new Vector2(_transform.position.x + transformX, _transform.position.y + transformY), Quaternion.identity);
-        int chance = 1;
-        if (xAxis != (int)_transform.localScale.x) chance = -1;
-        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * chance);
+        int mirror = 1;
+        if (xAxis != (int)_transform.localScale.x) mirror = -1;
+        temp.GetComponent<HitEffect>().Transform((int)_transform.localScale.x * mirror);
     }
 
     public virtual void Grab()
@@ -2225,8 +2225,7 @@ public class _Character : MonoBehaviour
         // 20 hit stun gets 17. The deterioration resets only when hit stun ends. If the hit stun
         // reaches zero or below, HitStunCheck keeps the remaining hitStunLeft and only decrements
         // it.
-        var tempHitStunTime = hitStun - (int)currentHitstunDeterioration;
-        HitStunCheck(tempHitStunTime);
+        HitStunCheck(hitStun - (int)currentHitstunDeterioration);
 
         //Hits end a guardbreak on the next frame
         if (isInGuardbreak)
