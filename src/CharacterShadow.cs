@@ -6,7 +6,7 @@ public class CharacterShadow : MonoBehaviour
     private Rigidbody2D _rigidbody;
     private Transform _transform;
 
-    private Transform parentTransform;
+    private Transform groundCheck;
 
     public int defaultSize;
 
@@ -23,9 +23,9 @@ public class CharacterShadow : MonoBehaviour
         _rigidbody = GetComponent<Rigidbody2D>();
         _transform = GetComponent<Transform>();
 
-        // Child index 1 of the shared parent is the tracked body; reordering siblings breaks the
+        // Child 1 of the shared parent is the fighter's ground check; reordering siblings breaks the
         // distance reading.
-        parentTransform = _transform.parent.GetChild(1);
+        groundCheck = _transform.parent.GetChild(1);
 
         defaultY = _transform.position.y;
     }
@@ -35,7 +35,7 @@ public class CharacterShadow : MonoBehaviour
     {
         // Because the shadow is pinned to its starting height, this distance grows as the fighter
         // rises.
-        distance = Vector2.Distance(_transform.position, parentTransform.position);
+        distance = Vector2.Distance(_transform.position, groundCheck.position);
 
         // The size drops one step per 2.5 units, so defaultSize 4 at distance 5 gives 2, plus 1
         // while crouching.
